@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class NewUI_Container : NewUI_Object
+{
+    public void OnBecomeActive()
+    { }
+
+    public void OnBecomeInactive()
+    { }
+}

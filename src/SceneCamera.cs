@@ -1,0 +1,41 @@
+using UnityEngine;
+using Cinemachine;
+
+[ExecuteInEditMode]
+public class SceneCamera : MonoBehaviour
+{
+	public bool lockCamera;
+	private Camera mainCam;
+
+
+	private Vector3 vector;
+
+	// Use this for initialization
+	void Start ()
+	{
+		mainCam = this.GetComponentInChildren<Camera>();
+
+
+
+		vector = (transform.position - mainCam.transform.position).normalized;
+	}
+	
+	void Awake()
+	{
+		if(Application.isPlaying)
+		{
+			this.gameObject.SetActive(false);
+		}
+	}
+
+	private void OnRenderObject()
+	{
+		bool cond = Application.isPlaying;
+		
+
+		if(cond)
+		{
+			this.gameObject.SetActive(false);
+		}
+	}
+}

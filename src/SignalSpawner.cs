@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SignalSpawner : MonoBehaviour
+{
+    public GameObject prefab;
+
+    public void Spawn()
+    {
+        Instantiate(prefab, transform.position, transform.rotation);
+    }
+}

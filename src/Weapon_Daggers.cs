@@ -1,0 +1,8 @@
+using UnityEngine;
+
+
+public class Weapon_Daggers : _Weapon
+{
+	
+
+}

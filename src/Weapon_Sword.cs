@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+public class Weapon_Sword : _Weapon
+{
+	
+	
+
+}
