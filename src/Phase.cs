@@ -1,0 +1,9 @@
+/// <summary>
+/// The phases of a boss fight, by remaining health.
+/// </summary>
+public enum Phase
+{
+    One,
+    Two,
+    Three
+}

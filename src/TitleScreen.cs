@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class TitleScreen : MonoBehaviour
+{
+    public static TitleScreen instance;
+
+    public UIObject titleMenu;
+    public GameObject optionsMenu;
+
+    private bool focus = true;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    void OnDestroy()
+    {
+        if (instance == this)
+            instance = null;
+    }
+
+    // The options menu opens or closes on the frame after the focus changed, once its own input handling is done.
+    void Update()
+    {
+        if (optionsMenu && optionsMenu.activeSelf == focus)
+            optionsMenu.SetActive(!focus);
+    }
+
+    /// <summary>
+    /// true: the title menu takes the control back and the options menu closes; false: the options menu opens over it.
+    /// </summary>
+    public void GainFocus(bool value)
+    {
+        Debug.Log("Title screen focus: " + value);
+        focus = value;
+        if (titleMenu)
+            titleMenu.SetControl(value);
+    }
+}

@@ -1,0 +1,97 @@
+// Stand-in for the engine's Camera and Light. The camera projects with its transform, field of view and the screen
+// size; nothing is drawn. Lights hold their settings.
+using System;
+
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        private float m_Aspect = -1f;
+
+        public float fieldOfView { get; set; } = 60f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public float depth { get; set; }
+        public int cullingMask { get; set; } = -1;
+        public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
+        public RenderTexture targetTexture { get; set; }
+
+        public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
+        public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
+        public float aspect
+        {
+            get { return m_Aspect > 0f ? m_Aspect : pixelHeight > 0 ? pixelWidth / (float)pixelHeight : 1f; }
+            set { m_Aspect = value; }
+        }
+        public void ResetAspect() { m_Aspect = -1f; }
+
+        // The first enabled camera tagged "MainCamera"; failing that, the first enabled camera (null when none).
+        public static Camera main
+        {
+            get
+            {
+                Camera first = null;
+                foreach (Camera c in FindObjectsOfType<Camera>())
+                {
+                    if (!c.enabled || !c.gameObject.activeInHierarchy) continue;
+                    if (c.CompareTag("MainCamera")) return c;
+                    if (first == null) first = c;
+                }
+                return first;
+            }
+        }
+
+        // Half extents of the view at one unit of depth (or absolute, when orthographic).
+        private Vector2 halfExtent()
+        {
+            float h = orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            return new Vector2(h * aspect, h);
+        }
+
+        // Viewport: x, y in 0..1 from the bottom left; z: depth along the camera's forward axis in world units.
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            Vector2 e = halfExtent();
+            float d = orthographic ? 1f : local.z;
+            return new Vector3((local.x / (d * e.x) + 1f) * 0.5f, (local.y / (d * e.y) + 1f) * 0.5f, local.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            Vector2 e = halfExtent();
+            float d = orthographic ? 1f : position.z;
+            Vector3 local = new Vector3((position.x * 2f - 1f) * e.x * d, (position.y * 2f - 1f) * e.y * d, position.z);
+            return transform.position + transform.rotation * local;
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 v = WorldToViewportPoint(position);
+            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
+        public Vector3 ScreenToViewportPoint(Vector3 position) => new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
+        public Vector3 ViewportToScreenPoint(Vector3 position) => new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
+    }
+
+    public enum LightType { Spot = 0, Directional = 1, Point = 2 }
+    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
+
+    public sealed class Light : Behaviour
+    {
+        public LightType type { get; set; } = LightType.Point;
+        public Color color { get; set; } = Color.white;
+        public float intensity { get; set; } = 1f;
+        public float range { get; set; } = 10f;
+        public float spotAngle { get; set; } = 30f;
+        public LightShadows shadows { get; set; } = LightShadows.None;
+        public float shadowStrength { get; set; } = 1f;
+        public float shadowBias { get; set; } = 0.05f;
+        public float shadowNormalBias { get; set; } = 0.4f;
+        public float shadowNearPlane { get; set; } = 0.2f;
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The scripts keep static singletons: no two tests run at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of every test: a fresh data folder and an empty scene, as the engine has at the start of a run.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string dataPath;
+
+    protected GameTest()
+    {
+        dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
+        Host.Reset();
+        InControl.InputManager.Reset();
+    }
+
+    public void Dispose()
+    {
+        Host.Reset();
+        InControl.InputManager.Reset();
+        if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+    }
+
+    protected static bool Logged(string text) => Debug.Lines.Exists(l => l.Contains(text));
+}
