@@ -18,13 +18,11 @@ public abstract class GameTest : IDisposable
         dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
         Host.Reset();
-        InControl.InputManager.Reset();
     }
 
     public void Dispose()
     {
         Host.Reset();
-        InControl.InputManager.Reset();
         if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
     }
 

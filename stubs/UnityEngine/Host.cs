@@ -156,6 +156,10 @@ namespace UnityEngine
             PlayerPrefs.reload();
             SceneManager.reset();
             RenderState.Reset();
+            InControl.InputManager.Reset();
+            global::AkSoundEngine.PostedEvents.Clear();
+            global::AkSoundEngine.RTPCValues.Clear();
+            global::AkSoundEngine.States.Clear();
             Debug.Clear();
         }
     }
