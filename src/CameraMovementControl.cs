@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The camera rig: follows its target with some lag. The cameras and the HBAO component sit
-/// under it. Disabling it (screenshot mode) leaves the rig where it is.
+/// The camera rig: follows its target with some lag, leaning towards any CameraFocusObject.
+/// The cameras and the HBAO component sit under it. Disabling it (screenshot mode) leaves the rig where it is.
 /// </summary>
 public class CameraMovementControl : MonoBehaviour
 {
@@ -37,7 +37,13 @@ public class CameraMovementControl : MonoBehaviour
     {
         if (target)
         {
-            transform.position = Vector3.Lerp(transform.position, target.position, Time.deltaTime * followSpeed);
+            // Focus objects (a boss) pull the point followed towards them by their strength.
+            Vector3 goal = target.position;
+            foreach (CameraFocusObject focus in FindObjectsOfType<CameraFocusObject>())
+            {
+                goal = Vector3.Lerp(goal, focus.transform.position, Mathf.Clamp01(focus.strength));
+            }
+            transform.position = Vector3.Lerp(transform.position, goal, Time.deltaTime * followSpeed);
         }
     }
 

@@ -10,9 +10,6 @@ public class ContextSensitiveMenu : MonoBehaviour
     /// </summary>
     public void UpdateText(string text)
     {
-        if (!textArea)
-            textArea = GetComponentInChildren<TMP_Text>();
-
         textArea.font = DialogueManager.GetCurrentFont();
         textArea.spriteAsset = ControllerIcons.GetSpriteAsset();
         textArea.text = ControllerIcons.ParseString(text);

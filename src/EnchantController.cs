@@ -27,7 +27,7 @@ public class EnchantController : MonoBehaviour
     }
 
     /// <summary>
-    /// A null item empties the slot.
+    /// A null item empties the slot. An enchant is worn in one slot only: it leaves any other.
     /// </summary>
     public void SetEnchant(int slotId, InventoryItem enchantItem)
     {
@@ -37,6 +37,13 @@ public class EnchantController : MonoBehaviour
         }
         else
         {
+            foreach (int s in new List<int>(enchants.Keys))
+            {
+                if (enchants[s] == enchantItem)
+                {
+                    enchants.Remove(s);
+                }
+            }
             enchants[slotId] = enchantItem;
         }
         Debug.Log("EnchantController slot " + slotId + ": " + (enchantItem == null ? "empty" : enchantItem.id));

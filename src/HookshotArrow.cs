@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The hook a Hookshot fires. Once its master is set it flies straight on; the first thing it
-/// touches is reported to the master, which can grab Damageables and HookshotPosts. Recall stops
-/// it; the master then draws it back.
+/// touches is reported to the master, which can grab Damageables and HookshotPosts (a trigger
+/// without them is passed through). Recall stops it; the master then draws it back.
 /// </summary>
 public class HookshotArrow : MonoBehaviour
 {
@@ -35,23 +35,29 @@ public class HookshotArrow : MonoBehaviour
         }
         float step = speed * Time.fixedDeltaTime;
         RaycastHit[] rHits = Physics.SphereCastAll(transform.position, hitRadius, transform.forward, step, -1, QueryTriggerInteraction.Collide);
-        transform.position += transform.forward * step;
+        RaycastHit nearest = new RaycastHit();
         for (int i = 0; i < rHits.Length; i++)
         {
             Collider c = rHits[i].collider;
-            if (c.gameObject == gameObject || c.GetComponent<PlayerGlobal>() != null)
+            if (c.gameObject == gameObject || c.GetComponent<PlayerGlobal>() != null
+                || (c.isTrigger && !c.GetComponent<Damageable>() && !c.GetComponent<HookshotPost>()))
             {
                 continue;
             }
-            Damageable dmg = c.GetComponent<Damageable>();
-            HookshotPost post = c.GetComponent<HookshotPost>();
-            if (c.isTrigger && !dmg && !post)
+            if (nearest.collider == null || rHits[i].distance < nearest.distance)
             {
-                continue;
+                nearest = rHits[i];
             }
-            flying = false;
-            master.Hit(transform.position, dmg || post, dmg);
+        }
+        if (nearest.collider == null)
+        {
+            transform.position += transform.forward * step;
             return;
         }
+        // The hook stops where it touched and tells the master what it caught.
+        transform.position += transform.forward * nearest.distance;
+        flying = false;
+        Damageable dmg = nearest.collider.GetComponent<Damageable>();
+        master.Hit(transform.position, dmg || nearest.collider.GetComponent<HookshotPost>(), dmg);
     }
 }

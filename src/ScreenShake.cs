@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Camera shake in camera space (x right, y up, z forward), read by the virtual camera through
-/// GetOffset. Times are in fixed steps (60 a second); the shake fades out linearly over them and
+/// GetOffset. Times are in fixed steps; the shake fades out linearly over them and
 /// is scaled by the master shake from the options (0..1).
 /// </summary>
 public class ScreenShake : MonoBehaviour
@@ -12,7 +12,6 @@ public class ScreenShake : MonoBehaviour
     private static float masterShake = 1f;
 
     public float unitScale = 0.01f;         // shake power to world units
-    public float falloffDistance = 30f;     // a shake with an origin fades out over this distance
 
     private Vector3 power;
     private bool alongDirection;
@@ -66,16 +65,10 @@ public class ScreenShake : MonoBehaviour
     }
 
     /// <summary>
-    /// Shakes both screen axes. delay is in fixed steps; with an origin the shake gets weaker the
-    /// further the camera focus is from it.
+    /// Shakes both screen axes. delay is in fixed steps; callers pass no origin.
     /// </summary>
     public static void Shake(float power, int time, float delay = 0, Transform origin = null)
     {
-        if (origin != null && instance != null && CameraMovementControl.instance)
-        {
-            float dist = Vector3.Distance(CameraMovementControl.instance.GetFocusPos(), origin.position);
-            power *= 1 - Mathf.Clamp01(dist / instance.falloffDistance);
-        }
         start(new Vector3(power, power, 0), time, delay, false);
     }
 

@@ -4,7 +4,6 @@ public class TitleScreen : MonoBehaviour
 {
     public static TitleScreen instance;
 
-    public UIObject titleMenu;
     public GameObject optionsMenu;
 
     private bool focus = true;
@@ -28,13 +27,11 @@ public class TitleScreen : MonoBehaviour
     }
 
     /// <summary>
-    /// true: the title menu takes the control back and the options menu closes; false: the options menu opens over it.
+    /// true: the options menu closes; false: it opens over the title screen.
     /// </summary>
     public void GainFocus(bool value)
     {
         Debug.Log("Title screen focus: " + value);
         focus = value;
-        if (titleMenu)
-            titleMenu.SetControl(value);
     }
 }

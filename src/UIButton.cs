@@ -12,8 +12,6 @@ public class UIButton : MonoBehaviour
     public UnityEvent onRight = new UnityEvent();
     public UnityEvent onAction = new UnityEvent();
 
-    public UIObject menu;                  // the menu this button reports its clicks to
-
     void Start()
     {
         Button button = GetComponent<Button>();
@@ -49,12 +47,10 @@ public class UIButton : MonoBehaviour
         onAction.Invoke();
     }
 
+    // A click reports to the menu the button is in.
     public void Click()
     {
-        if (!menu)
-        {
-            menu = GetComponentInParent<UIObject>();
-        }
+        UIObject menu = GetComponentInParent<UIObject>();
         if (menu)
         {
             menu.GotClicked(this);

@@ -53,9 +53,6 @@ public class UIFader : MonoBehaviour
         Debug.Log("UI Fade Out: " + t);
         useCurve = c;
 
-        if (t <= 0)
-            t = 0.01f;
-
         maxTime = t;
         timer = t;
 

@@ -6,17 +6,15 @@ public class UIObject : MonoBehaviour
     public TMP_Text itemInfoTextArea;
     public TMP_Text itemNameTextArea;
 
-    public bool startWithControl = true;
+    // A prompt that has taken the control from the menus, if any.
+    protected static UIObject focus;
 
-    private bool hasControl;
     private bool buttonDown;
 
+    // A press still held when the menu starts does nothing here.
     protected virtual void Start()
     {
-        if (this.startWithControl)
-        {
-            this.SetControl(true);
-        }
+        this.SetButtonDown(true);
     }
 
     protected virtual void Update()
@@ -30,13 +28,15 @@ public class UIObject : MonoBehaviour
 
     protected virtual void FixedUpdate()
     {
-        if (!this.anyMenuButtonHeld())
+        if (!Buttons.Held("MenuOk") && !Buttons.Held("MenuBack"))
         {
             this.SetButtonDown(false);
         }
 
-        if (!this.HasControl() || this.IsButtonDown())
+        // Without the control a press is latched, so it does nothing once the control comes back.
+        if (!this.HasControl())
         {
+            this.SetButtonDown(true);
             return;
         }
 
@@ -56,35 +56,16 @@ public class UIObject : MonoBehaviour
         {
             this.onDownEvent();
         }
-        else if (Buttons.Tapped("MenuOk"))
+        else if (Buttons.Tapped("MenuOk") && !this.IsButtonDown())
         {
             this.SetButtonDown(true);
             this.onClickEvent();
         }
     }
 
-    private bool anyMenuButtonHeld()
-    {
-        return Buttons.Held("Left") || Buttons.Held("Right") || Buttons.Held("Up") || Buttons.Held("Down")
-            || Buttons.Held("M_Left") || Buttons.Held("M_Right") || Buttons.Held("M_Up") || Buttons.Held("M_Down")
-            || Buttons.Held("MenuOk") || Buttons.Held("MenuBack");
-    }
-
-    /// <summary>
-    /// Gaining control latches the buttons, so a press still held from the one who gave it does nothing here.
-    /// </summary>
-    public void SetControl(bool value)
-    {
-        this.hasControl = value;
-        if (value)
-        {
-            this.SetButtonDown(true);
-        }
-    }
-
     protected bool HasControl()
     {
-        return this.hasControl && this.isActiveAndEnabled;
+        return this.isActiveAndEnabled && (focus == null || focus == this);
     }
 
     protected bool IsButtonDown()

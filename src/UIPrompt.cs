@@ -1,70 +1,47 @@
 using UnityEngine;
-using TMPro;
 
 public class UIPrompt : UIObject
 {
-    public string id;                 // passed to the menu's Close(id, value) and names the question's text lines
+    public string id;                 // passed to the menu's Close(id, value)
     public UIMenu menu;
     public UIButton buttonYes;
     public UIButton buttonNo;
-    public TMP_Text questionText;
 
     private UIButton selected;
 
-    void Awake()
-    {
-        this.startWithControl = false;
-    }
-
     /// <summary>
-    /// Shows the prompt with "No" selected; value: take the control from the menu.
+    /// Shows the prompt with "No" selected; value: it takes the control from the menus.
     /// </summary>
     public void GainFocus(bool value)
     {
         gameObject.SetActive(true);
-        if (!menu)
-        {
-            menu = GetComponentInParent<UIMenu>();
-        }
-
-        if (questionText)
-        {
-            string[] lines = DialogueManager.GetLines(id);
-            if (lines != null)
-            {
-                questionText.font = DialogueManager.GetCurrentFont();
-                questionText.text = string.Join("", lines);
-            }
-        }
-
         select(buttonNo);
-        SetControl(true);
-        if (value && menu)
+        // The press that opened the prompt does not answer it.
+        SetButtonDown(true);
+        if (value)
         {
-            menu.SetControl(false);
+            focus = this;
         }
     }
 
     /// <summary>
-    /// Hides the prompt; value: give the control back to the menu.
+    /// Hides the prompt; value: the control goes back to the menus.
     /// </summary>
     public void LoseFocus(bool value)
     {
-        SetControl(false);
-        if (value && menu)
+        if (value && focus == this)
         {
-            menu.SetControl(true);
+            focus = null;
         }
         gameObject.SetActive(false);
     }
 
     /// <summary>
-    /// Closed from outside (the menu is closing): hidden without an answer, the control stays where it is.
+    /// Closed from outside (the menu is closing): hidden without an answer.
     /// </summary>
     public void ForceClosed()
     {
-        SetControl(false);
-        gameObject.SetActive(false);
+        LoseFocus(true);
     }
 
     private void select(UIButton button)
@@ -74,19 +51,13 @@ public class UIPrompt : UIObject
             selected.DeHighlight();
         }
         selected = button;
-        if (selected)
-        {
-            selected.Highlight();
-        }
+        selected.Highlight();
     }
 
     private void answer(bool value)
     {
         Debug.Log("Prompt " + id + ": " + value);
-        if (menu)
-        {
-            menu.Close(id, value);
-        }
+        menu.Close(id, value);
     }
 
     protected override void onLeftEvent()

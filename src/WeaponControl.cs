@@ -8,7 +8,6 @@ using UnityEngine;
 /// </summary>
 public class WeaponControl : MonoBehaviour
 {
-    public Transform weaponParent;          // where the weapon is put; this object if unset
     public Transform mainBone;              // hand bones the weapon models follow
     public Transform offhandBone;
 
@@ -28,7 +27,7 @@ public class WeaponControl : MonoBehaviour
         currentItem = item;
         if (item.prefab)
         {
-            GameObject g = Instantiate(item.prefab, weaponParent ? weaponParent : transform);
+            GameObject g = Instantiate(item.prefab, transform);
             weapon = g.GetComponentInChildren<WeaponAttackReferences>();
             _Weapon[] attacks = g.GetComponentsInChildren<_Weapon>();
             for (int i = 0; i < attacks.Length; i++)
@@ -109,9 +108,9 @@ public class WeaponControl : MonoBehaviour
 
     public void DashSlash()
     {
-        if (weapon)
+        if (weapon && weapon.hookshotAttack)
         {
-            (weapon.hookshotAttack ? weapon.hookshotAttack : weapon.lightAttack).ForceSlashInstant();
+            weapon.hookshotAttack.ForceSlashInstant();
         }
     }
 

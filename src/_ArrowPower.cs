@@ -3,14 +3,13 @@ using UnityEngine;
 /// <summary>
 /// An off-hand power that shoots an arrow. Aiming nocks an arrow at the left hand and charges it
 /// over chargeTime, the bow glowing with the charge; a release with more than the minimum charge
-/// launches the arrow along the aim and uses one charge of the arrow energy bar.
+/// sends the arrow off along the aim and uses one charge of the arrow energy bar.
 /// </summary>
 public class _ArrowPower : MonoBehaviour
 {
     public MonoBehaviour arrowPrefab;
     public Color color = Color.white;
     public float chargeTime = 1f;
-    public float arrowSpeed = 30f;
 
     protected string animationName = "Arrow";
     protected float charge;
@@ -84,11 +83,6 @@ public class _ArrowPower : MonoBehaviour
             t.SetParent(null);
             t.position = leftHandTransform.position;
             t.LookAt(t.position + direction);
-            Rigidbody rb = arrowInstance.GetComponent<Rigidbody>();
-            if (rb)
-            {
-                rb.velocity = direction.normalized * arrowSpeed * charge;
-            }
             arrowInstance = null;
         }
         useCharge();
@@ -131,10 +125,12 @@ public class _ArrowPower : MonoBehaviour
         hideMesh();
     }
 
+    /// <summary>
+    /// A power with an upgrade item looks it up here; the plain power has none.
+    /// </summary>
     public virtual void CheckUpgrades()
     {
-        InventoryItem invItem = Inventory.instance.GetItem("upgrade_arrow");
-        hasUpgrade = invItem && invItem.stackCount > 0;
+        hasUpgrade = false;
     }
 
     protected virtual float getGlowAmount(float c)

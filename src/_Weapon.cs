@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// One attack of a weapon (light, heavy, roll or hookshot slash), started by its WeaponControl.
-/// An attack runs for slashTime: the player animation and lunge start, and every fixed step of the
+/// An attack runs for slashTime: the player animation and lunge last it, and every fixed step of the
 /// slash the Damageables in reach are found and each is damaged once. While the shared input
 /// lock is on, a new attack is buffered and starts when the lock ends.
 /// </summary>
@@ -211,6 +211,10 @@ public class _Weapon : MonoBehaviour
         windup = 0;
         animRoot.SetBool("slash", false);
         animationControl.SetBool("slash", false);
+        if (playerControl)
+        {
+            playerControl.SetVelocity(Vector3.zero);
+        }
         if (forceFinish)
         {
             buffered = false;

@@ -11,6 +11,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool keepOnLoad;
         internal bool assetRoot;
+        internal bool destroying;
         private bool active = true;
 
         public GameObject() : this("New Game Object") { }
@@ -77,6 +78,9 @@ namespace UnityEngine
         {
             var tree = new List<GameObject>();
             collect(go, tree);
+            // Objects already on their way out (destroyed again from an OnDestroy) are left to that call.
+            tree.RemoveAll(g => g.destroying);
+            foreach (GameObject g in tree) g.destroying = true;
             foreach (GameObject g in tree)
                 foreach (Behaviour b in g.components.OfType<Behaviour>().ToArray())
                     if (b.enabledSent) { b.enabledSent = false; Host.Send(b, "OnDisable"); }
