@@ -15,7 +15,6 @@ public class WeaponTests : GameTest
         Host.Frames(3, dt);
         Input.SetKey(KeyCode.V, false);
         Host.Run(0.5f, dt);
-        foreach (var l in Debug.Lines) System.Console.WriteLine(l);
         Assert.Empty(Debug.Errors);
         Assert.Equal(0.9f, enemy.GetCurrentHealthPercent(), 3);
     }

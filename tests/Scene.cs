@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>The player scene the tests of issue 7 share: the start's scene, the player's animator and head IK, and targets.</summary>
+static class Scene
+{
+    public static PlayerGlobal Player()
+    {
+        Program.Setup();
+        PlayerGlobal p = PlayerGlobal.instance;
+        p.animator = p.gameObject.AddComponent<Animator>();
+        p.gameObject.AddComponent<AILookAtIK>();
+        return p;
+    }
+
+    // The start's sword prefab, to add attacks to before it is equipped.
+    public static WeaponAttackReferences Sword() => ItemDatabase.instance.GetItem("sword").prefab.GetComponent<WeaponAttackReferences>();
+
+    public static T Target<T>(Vector3 at) where T : Component
+    {
+        GameObject g = new GameObject(typeof(T).Name);
+        g.transform.position = at;
+        g.AddComponent<SphereCollider>();
+        return g.AddComponent<T>();
+    }
+
+    public static void Press(KeyCode k, float seconds)
+    {
+        Input.SetKey(k, true);
+        Host.Run(seconds, 1f / 60f);
+        Input.SetKey(k, false);
+    }
+}
