@@ -29,4 +29,13 @@ static class Scene
         Host.Run(seconds, 1f / 60f);
         Input.SetKey(k, false);
     }
+
+    public static bool Posted(string e) => AkSoundEngine.PostedEvents.Exists(p => p.eventName == e);
+
+    // The player walking into c's trigger.
+    public static void Touch(Component c)
+    {
+        GameObject p = PlayerGlobal.instance.gameObject;
+        c.SendMessage("OnTriggerEnter", p.GetComponent<Collider>() ?? p.AddComponent<CapsuleCollider>());
+    }
 }

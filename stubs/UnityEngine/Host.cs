@@ -157,6 +157,7 @@ namespace UnityEngine
             SceneManager.reset();
             RenderState.Reset();
             InControl.InputManager.Reset();
+            PixelCrushers.DialogueSystem.DialogueManager.SetLanguage("");
             global::AkSoundEngine.PostedEvents.Clear();
             global::AkSoundEngine.RTPCValues.Clear();
             global::AkSoundEngine.States.Clear();
