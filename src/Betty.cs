@@ -813,6 +813,7 @@ public class Betty : AI_Brain
 	public void Anim_HopInAir ()
 	{
 		canTurn = true;
+		setInAir( true );
 		SoundEngine.Event( "BettySmallJump" , gameObject );
 		turnSpeed = 10;
 	}
