@@ -48,6 +48,7 @@ public class PoiViewer : MonoBehaviour
 			if ((bool)lookIk && lookingAtPower > 0f)
 			{
 				lookIk.LookAt(lookingAtPoint, lookingAtPower);
+				weight = lookingAtPower;
 			}
 		}
 		else if (weight > 0f)

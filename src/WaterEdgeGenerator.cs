@@ -131,9 +131,9 @@ public class WaterEdgeGenerator : MonoBehaviour {
 			verts.Add(pList[0] + n2.normalized * size);
 			float mag = (pList[0] - pList[pList.Count - 1]).magnitude;
             uvs.Add(new Vector2(dist / density, 0));
-            uvs.Add(new Vector2(dist / density, 1));
+            uvs.Add(new Vector2(dist / density, depth));
             uvs.Add(new Vector2((dist + mag) / density, 0));
-            uvs.Add(new Vector2((dist + mag) / density, 1));
+            uvs.Add(new Vector2((dist + mag) / density, depth));
 			dist += mag;
 			colors.Add(c1);
 			colors.Add(c2);

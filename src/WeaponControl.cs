@@ -4,7 +4,8 @@ using UnityEngine;
 /// The player's right hand: holds the equipped melee weapon (the prefab its InventoryItem names,
 /// carrying WeaponAttackReferences and the weapon's attacks) and starts its attacks from the
 /// buttons: a tap of Attack/MouseSlash is a light attack, holding AttackHeavy/MouseSlashHeavy
-/// charges the heavy attack, which is released when let go.
+/// charges the heavy attack, which is released when let go; a tap while Dodge/MouseDodge is held
+/// (the roll) is the roll attack, if the weapon has one.
 /// </summary>
 public class WeaponControl : MonoBehaviour
 {
@@ -69,7 +70,8 @@ public class WeaponControl : MonoBehaviour
             {
                 rotateToMouse();
             }
-            weapon.lightAttack.Attack();
+            bool roll = weapon.rollAttack && (Buttons.Held("Dodge") || Buttons.Held("MouseDodge"));
+            (roll ? weapon.rollAttack : weapon.lightAttack).Attack();
         }
     }
 

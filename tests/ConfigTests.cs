@@ -6,14 +6,15 @@ public class ConfigTests : GameTest
 {
     string configFile => Path.Combine(Application.persistentDataPath, "config.xml");
 
-    // The camera's post effects as a scene sets them up: AA off, AO and DoF on.
+    // The camera's post effects as a scene sets them up: AA and DoF off, AO on.
     static PostprocessingControl camera()
     {
         GameObject cam = new GameObject("Main Camera");
         PostprocessingControl post = cam.AddComponent<PostprocessingControl>();
-        post.aa = false;
+        post.aa = post.dof = false;
         post.antiAliasing = cam.AddComponent<Camera>();
-        post.ambientOcclusion = cam.AddComponent<Light>();
+        post.ambientOcclusion = cam.AddComponent<HBAO>();
+        post.depthOfField = cam.AddComponent<Light>();
         post.postMaterial = new Material(Shader.Find("Standard"));
         return post;
     }
@@ -47,7 +48,7 @@ public class ConfigTests : GameTest
         GameConfig.Load();
 
         Assert.Equal(defaults ? 5 : 2, GameConfig.GetInt("music"));
-        Assert.Equal(defaults ? 1920 : 800, GameConfig.GetScreenWidth());
+        Assert.Equal(defaults ? (1920, 1080) : (800, 600), (GameConfig.GetScreenWidth(), GameConfig.GetScreenHeight()));
         Assert.Equal(defaults, InControl.InControlManager.useXInputExternal);
         Assert.Equal(defaults, File.ReadAllText(configFile).Contains("<width>1920</width>"));
     }
@@ -67,8 +68,8 @@ public class ConfigTests : GameTest
         GameConfig.SetInt("music", 2);
         GameConfig.SetInt("sfx", 4);
         GameConfig.SetInt("shake", 4);
-        foreach (string id in new[] { "aa", "ao", "reflections", "vsync", "chromatic", "fullscreen" })
-            GameConfig.SetBool(id, id == "aa");
+        foreach (string id in new[] { "aa", "ao", "dof", "reflections", "vsync", "chromatic", "fullscreen" })
+            GameConfig.SetBool(id, id == "aa" || id == "dof");
         GameConfig.SetResolution(new Resolution { width = 1280, height = 720, refreshRate = 50 });
         GameConfig.SetLanguage("fr");
         GameConfig.Save();
@@ -77,7 +78,7 @@ public class ConfigTests : GameTest
         GameConfig.ApplyConfig();
 
         Assert.Equal((1280, 720, 50, false), (Screen.width, Screen.height, GameConfig.GetScreenRefreshRate(), Screen.fullScreen));
-        Assert.True(post.antiAliasing.enabled);
+        Assert.True(post.antiAliasing.enabled && post.depthOfField.enabled);
         Assert.False(post.ambientOcclusion.enabled);
         Assert.Equal(0f, post.postMaterial.GetFloat("_Chromatic"));
         Assert.False(reflection.enabled || reflection.reflectionCamera.enabled);
@@ -90,9 +91,13 @@ public class ConfigTests : GameTest
 
         GameConfig.SetBool("chromatic", true);
         GameConfig.SetInt("music", 5);
+        GameConfig.SetInt("sfx", 1);
         GameConfig.ApplyWwiseSounds();
         post.SetChromaticValue(0.03f);
-        Assert.Equal(1f, AkSoundEngine.RTPCValues["SettingsMusicVolume"]);
+        Assert.Equal((1f, 0.2f), (AkSoundEngine.RTPCValues["SettingsMusicVolume"], AkSoundEngine.RTPCValues["SettingsSfxVolume"]));
+        PlayerPrefs.SetInt("SwapSticks", 0);
+        GameConfig.ApplyConfig();
+        Assert.False(buttons.IsSticksSwapped());
         Assert.Equal(0.03f, post.postMaterial.GetFloat("_Chromatic"));
     }
 

@@ -7,7 +7,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Base of every test: a fresh data folder and an empty scene, as the engine has at the start of a run.
+/// Base of every test: a fresh data folder, an empty scene and no save loaded, as at the start of a run.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -18,6 +18,7 @@ public abstract class GameTest : IDisposable
         dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
         Host.Reset();
+        GameSave.currentSave = null;
     }
 
     public void Dispose()

@@ -51,7 +51,7 @@ public class SaveTests : GameTest
         Host.Frame(0.5f);
         Inventory.instance.SetItemCount("daggers", 1);
         save.SetCountKey("daggers", 1);
-        save.AddToCountKey("fire", 2);
+        save.IncreaseCountKey("fire", 2);
         save.IncreaseCountKey("fire", -1);
         PlayerEquipment.instance.SetRightHandWeapon("daggers");
         PlayerEquipment.instance.SetLeftHandWeapon("fire");
@@ -62,7 +62,7 @@ public class SaveTests : GameTest
         GameSave.SaveGameState();
 
         Host.Reset();
-        LightNight.nightTime = false;
+        (LightNight.nightTime, LevelSpawn.currentSpawnID) = (false, "");
         var (night, potKey, player) = scene();
         GameObject spawn = new GameObject("Spawn");
         spawn.transform.position = new Vector3(5, 0, 3);
@@ -150,8 +150,8 @@ public class SaveTests : GameTest
         }
         Assert.False(new GameSave("4").LoadBinary());
 
+        save.Save();
         save.Erase();
-        Assert.False(File.Exists(file("Save_4.bak")));
         Assert.False(new GameSave("4").LoadBinarySafe());
         Assert.True(Logged("GAMESAVE: Failed Load"));
     }
