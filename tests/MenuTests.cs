@@ -92,14 +92,13 @@ public class MenuTests : GameTest
         options.grid = new[] { button("Graphics", main, options.GraphicsOptions), button("Access", main, options.AccessOptions),
             button("Controller", main, options.ControllerOptions), button("ExitTitle", main, options.ExitSession),
             button("ExitGame", main, options.ExitGame), res };
-        options.ctxt = new[] { "ctxt_options_graphics", "ctxt_options_access", "ctxt_options_controller",
-            "ctxt_options_exit_to_title", "ctxt_options_exit_game", "ctxt_options_resolution" };
+        options.ctxt = new[] { "exit_to_title", "exit_game", "resolution", "exit_to_title", "exit_game", "resolution" };
         options.gridGraphics = new[] { button("AA", graphics, () => options.Toggle("aa")) };
-        options.ctxtGraphics = new[] { "ctxt_aa" };
+        options.ctxtGraphics = new[] { "ctxt_trinkets" };
         options.gridAccess = new[] { button("Flashing", access, () => options.Toggle("flashing")) };
-        options.ctxtAccess = new[] { "ctxt_flashing" };
+        options.ctxtAccess = new[] { "ctxt_trinkets_active" };
         options.gridController = new[] { button("Rumble", controller, () => options.Toggle("rumble")) };
-        options.ctxtController = new[] { "ctxt_rumble" };
+        options.ctxtController = new[] { "ctxt_trinkets" };
         options.promptExitToMenu = toTitle = prompt("exit_to_title", go);
         options.promptExitGame = quit = prompt("exit_game", go);
         options.promptResolution = resolution = prompt("resolution", go);
@@ -176,17 +175,17 @@ public class MenuTests : GameTest
         Host.Frames(2, dt);
         Assert.True(options.gameObject.activeSelf);
         Assert.Equal(new[] { options.grid[0] }, lit);
-        Assert.Equal("Change the picture settings.", contextText);
+        Assert.Equal("Go back to the title screen?", contextText);
 
         press(KeyCode.S);
         Assert.Equal(new[] { options.grid[1] }, lit);
-        Assert.Equal("Change the accessibility settings.", contextText);
+        Assert.Equal("Quit the game?", contextText);
         Assert.InRange(options.cursor.transform.position.y, options.grid[1].transform.position.y + 0.1f, options.grid[0].transform.position.y - 0.1f);
 
         press(KeyCode.Space);
         Assert.True(!options.mainOptionsSubMenu.activeSelf && options.accessSubMenu.activeSelf);
         Assert.Contains(options.gridAccess[0], lit);
-        Assert.EndsWith("Screen flashes when hit.", contextText);
+        Assert.StartsWith("A trinket from", contextText);
         Host.Frames(2, dt);
         Assert.Equal(options.gridAccess[0].transform.position, options.cursor.transform.position);
         bool flashing = options.GetToggleState("flashing");
@@ -195,7 +194,7 @@ public class MenuTests : GameTest
 
         press(KeyCode.Q);
         Assert.True(options.mainOptionsSubMenu.activeSelf && !options.accessSubMenu.activeSelf);
-        Assert.Equal("Change the accessibility settings.", contextText);
+        Assert.Equal("Quit the game?", contextText);
         press(KeyCode.Escape);
         Host.Frame(dt);
         Assert.False(options.gameObject.activeSelf);

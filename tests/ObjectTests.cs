@@ -68,12 +68,12 @@ public class ObjectTests : GameTest
         Assert.Equal(0.5f, body.position.z, 2);
     }
 
-    // 3 lines typed at 40 a second, held 0.5 s then 1 s.
+    // 2 lines typed at 40 a second, held 0.5 s then 1 s.
     static TMPro.TMP_Text talk(bool fromEnd, out GameObject after)
     {
         Scene.Player();
         NPCCharacter npc = new GameObject("Gravedigger").AddComponent<NPCCharacter>();
-        npc.dialogueId = "npc_gravedigger";
+        npc.dialogueId = "ctxt_trinkets_active";
         npc.speechBubble = new GameObject("Bubble");
         npc.speechText = npc.speechBubble.AddComponent<TMPro.TextMeshPro>();
         NPCAutoTalk t = npc.gameObject.AddComponent<NPCAutoTalk>();
@@ -91,10 +91,10 @@ public class ObjectTests : GameTest
     {
         TMPro.TMP_Text text = talk(false, out GameObject after);
         Host.Run(0.45f, dt);
-        Assert.Equal("Another one for th", text.text);
+        Assert.Equal("A trinket from you", text.text);
         Host.Run(0.1f, dt);
-        Assert.Equal("Sw", text.text);
-        Host.Run(1.9f, dt);
+        Assert.Equal("  ", text.text);
+        Host.Run(0.9f, dt);
         Assert.True(text.gameObject.activeSelf && !after.activeSelf);
         Host.Run(0.1f, dt);
         Assert.True(!text.gameObject.activeSelf && after.activeSelf);
@@ -105,8 +105,8 @@ public class ObjectTests : GameTest
     {
         TMPro.TMP_Text text = talk(true, out GameObject after);
         Host.Run(1.15f, dt);
-        Assert.Equal("Another one for the ground.", text.text);
+        Assert.Equal("A trinket from your travels.", text.text);
         Host.Run(0.1f, dt);
-        Assert.Equal("Swi", text.text);
+        Assert.Equal("  ", text.text);
     }
 }

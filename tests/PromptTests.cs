@@ -89,8 +89,8 @@ public class PromptTests : GameTest
         bp.SetCanvas(ui.AddButtonPrompt(bp.transform));
         Host.Frame(dt);
         Assert.False(contents.activeSelf);
-        bp.SetPrompt("prompt_interact");
-        Assert.Equal(12 * 18 / 0.3f + 100, bp.bgTrans.sizeDelta.x, 2);
+        bp.SetPrompt("ctxt_trinkets_active");
+        Assert.Equal(39 * 18 / 0.3f + 100, bp.bgTrans.sizeDelta.x, 2);
         Host.Frames(2, dt);
         Assert.False(bp.IsResizing());
         return bp;
@@ -103,7 +103,7 @@ public class PromptTests : GameTest
         ButtonPrompt bp = prompt(new Vector3(0, 1, 5));
         GameObject canvas = bp.transform.parent.gameObject, contents = bp.transform.GetChild(0).gameObject;
         Assert.Same(ui.gameUiRootScreenSpace, canvas.transform.parent);
-        Assert.Equal("]E[ Interact", bp.textPrompt.text);
+        Assert.Equal("A trinket from your travels.  ]B[ Close", bp.textPrompt.text);
         Assert.Same(DialogueManager.instance.fonts[0], bp.textPrompt.font);
         bp.SetVisible(true);
         Host.Frame(dt);
@@ -122,7 +122,7 @@ public class PromptTests : GameTest
 
         PixelCrushers.DialogueSystem.DialogueManager.SetLanguage("fr");
         Host.Frame(dt);
-        Assert.Equal("]E[ Interagir", bp.textPrompt.text);
+        Assert.Equal("Un bibelot de vos voyages.  ]B[ Fermer", bp.textPrompt.text);
         Assert.Same(DialogueManager.instance.fonts[1], bp.textPrompt.font);
         PixelCrushers.DialogueSystem.DialogueManager.SetLanguage("en");
 
