@@ -10,7 +10,7 @@ using System.Text.Json.Serialization.Metadata;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     public class Debug
     {
@@ -20,11 +20,7 @@ namespace UnityEngine
         public static void Clear() { Lines.Clear(); Errors.Clear(); }
 
         public static void Log(object message) => write(LogType.Log, message);
-        public static void Log(object message, Object context) => write(LogType.Log, message);
-        public static void LogWarning(object message) => write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => write(LogType.Warning, message);
         public static void LogError(object message) => write(LogType.Error, message);
-        public static void LogError(object message, Object context) => write(LogType.Error, message);
         public static void LogException(Exception exception) => write(LogType.Exception, exception);
 
         private static void write(LogType type, object message)
@@ -103,13 +99,9 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) => set(key, value);
         public static void SetInt(string key, int value) => set(key, value);
-        public static void SetFloat(string key, float value) => set(key, value);
         public static string GetString(string key, string defaultValue = "") => get(key, defaultValue);
         public static int GetInt(string key, int defaultValue = 0) => get(key, defaultValue);
-        public static float GetFloat(string key, float defaultValue = 0f) => get(key, defaultValue);
         public static bool HasKey(string key) => prefs.ContainsKey(key);
-        public static void DeleteKey(string key) { prefs.Remove(key); Save(); }
-        public static void DeleteAll() { prefs.Clear(); Save(); }
 
         public static void Save()
         {
@@ -124,7 +116,7 @@ namespace UnityEngine
         }
     }
 
-    public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
+    public enum FullScreenMode { FullScreenWindow = 1, Windowed = 3 }
 
     public struct Resolution
     {
@@ -146,14 +138,6 @@ namespace UnityEngine
             set { fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
         }
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = refreshRate };
-        // The display modes this stand-in reports.
-        public static Resolution[] resolutions => new[]
-        {
-            new Resolution { width = 1280, height = 720, refreshRate = 60 },
-            new Resolution { width = 1600, height = 900, refreshRate = 60 },
-            new Resolution { width = 1920, height = 1080, refreshRate = 60 },
-            new Resolution { width = 2560, height = 1440, refreshRate = 60 },
-        };
 
         public static void SetResolution(int width, int height, bool fullscreen) => SetResolution(width, height, fullscreen, 0);
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
@@ -203,30 +187,16 @@ namespace UnityEngine
     {
         // A 1x1 black image: there is no rendered frame to capture here.
         private const string blankPng = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR42mNgYGAAAAAEAAHI6uv5AAAAAElFTkSuQmCC";
-        public static void CaptureScreenshot(string filename) => CaptureScreenshot(filename, 1);
         public static void CaptureScreenshot(string filename, int superSize) => File.WriteAllBytes(filename, Convert.FromBase64String(blankPng));
     }
 
     [AttributeUsage(AttributeTargets.All)] public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.All)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.All)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
         public readonly string header;
         public HeaderAttribute(string header) { this.header = header; }
-    }
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class TooltipAttribute : Attribute
-    {
-        public readonly string tooltip;
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
-    }
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class RangeAttribute : Attribute
-    {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
     }
     // AddComponent adds the named components first when they are missing.
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]

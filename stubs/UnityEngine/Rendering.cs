@@ -1,6 +1,5 @@
 // Stand-in for the engine's rendering objects: Shader, Material, MaterialPropertyBlock, textures, Sprite, Mesh,
 // MeshFilter, the renderers, Graphics.Blit and RenderSettings. Nothing is drawn; they hold what is set on them.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -16,26 +15,18 @@ namespace UnityEngine
     {
         internal Dictionary<string, float> floats = new Dictionary<string, float>();
         internal Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
-        internal Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
-        public bool isEmpty => floats.Count + vectors.Count + textures.Count == 0;
-        public void Clear() { floats.Clear(); vectors.Clear(); textures.Clear(); }
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
-        public void SetInt(string name, int value) { floats[name] = value; }
-        public int GetInt(string name) => (int)GetFloat(name);
         public void SetVector(string name, Vector4 value) { vectors[name] = value; }
         public Vector4 GetVector(string name) => vectors.TryGetValue(name, out Vector4 v) ? v : Vector4.zero;
         public void SetColor(string name, Color value) { vectors[name] = value; }
         public Color GetColor(string name) => GetVector(name);
-        public void SetTexture(string name, Texture value) { textures[name] = value; }
-        public Texture GetTexture(string name) => textures.TryGetValue(name, out Texture t) ? t : null;
 
         internal void CopyFrom(MaterialPropertyBlock other)
         {
             floats = new Dictionary<string, float>(other.floats);
             vectors = new Dictionary<string, Vector4>(other.vectors);
-            textures = new Dictionary<string, Texture>(other.textures);
         }
     }
 
@@ -43,7 +34,6 @@ namespace UnityEngine
     {
         private MaterialPropertyBlock m_Props = new MaterialPropertyBlock();
         private Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
-        private Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
         private int tablesOwner;
         internal int rendererOwner; // instance id of the renderer whose own copy this is
 
@@ -58,7 +48,6 @@ namespace UnityEngine
                     p.CopyFrom(m_Props);
                     m_Props = p;
                     scales = new Dictionary<string, Vector2>(scales);
-                    offsets = new Dictionary<string, Vector2>(offsets);
                     tablesOwner = GetInstanceID();
                 }
                 return m_Props;
@@ -87,41 +76,20 @@ namespace UnityEngine
         {
             props.CopyFrom(source.m_Props);
             scales = new Dictionary<string, Vector2>(source.scales);
-            offsets = new Dictionary<string, Vector2>(source.offsets);
         }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-
-        public bool HasProperty(string name) =>
-            m_Props.floats.ContainsKey(name) || m_Props.vectors.ContainsKey(name) || m_Props.textures.ContainsKey(name) || scales.ContainsKey(name);
         public void SetFloat(string name, float value) => props.SetFloat(name, value);
         public float GetFloat(string name) => m_Props.GetFloat(name);
-        public void SetInt(string name, int value) => props.SetInt(name, value);
-        public int GetInt(string name) => m_Props.GetInt(name);
         public void SetColor(string name, Color value) => props.SetColor(name, value);
         public Color GetColor(string name) => m_Props.GetColor(name);
         public void SetVector(string name, Vector4 value) => props.SetVector(name, value);
-        public Vector4 GetVector(string name) => m_Props.GetVector(name);
-        public void SetTexture(string name, Texture value) => props.SetTexture(name, value);
-        public Texture GetTexture(string name) => m_Props.GetTexture(name);
         public void SetTextureScale(string name, Vector2 value) { _ = props; scales[name] = value; }
-        public Vector2 GetTextureScale(string name) => scales.TryGetValue(name, out Vector2 v) ? v : Vector2.one;
-        public void SetTextureOffset(string name, Vector2 value) { _ = props; offsets[name] = value; }
-        public Vector2 GetTextureOffset(string name) => offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero;
     }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
     public class RenderTexture : Texture
@@ -137,12 +105,6 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
     }
 
     public static class Graphics
@@ -153,7 +115,6 @@ namespace UnityEngine
         public static Material LastBlitMaterial { get; private set; }
         public static int BlitCount { get; private set; }
 
-        public static void Blit(Texture source, RenderTexture dest) => Blit(source, dest, null);
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
         {
             LastBlitSource = source;
@@ -177,7 +138,7 @@ namespace UnityEngine
         internal static void Reset() { Graphics.Reset(); RenderSettings.Reset(); GUI.Reset(); Gizmos.color = Color.white; }
     }
 
-    public enum FogMode { Linear = 1, Exponential = 2, ExponentialSquared = 3 }
+    public enum FogMode { ExponentialSquared = 3 }
 
     public sealed class RenderSettings
     {
@@ -231,7 +192,6 @@ namespace UnityEngine
         public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = (Vector3[])value.Clone(); } }
         public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = (Color[])value.Clone(); } }
         public Vector2[] uv { get { return getUvs(0); } set { setUvs(0, value); } }
-        public Vector2[] uv2 { get { return getUvs(1); } set { setUvs(1, value); } }
         public int[] triangles
         {
             get { List<int> all = new List<int>(); foreach (int[] s in m_Submeshes) all.AddRange(s); return all.ToArray(); }
@@ -256,7 +216,6 @@ namespace UnityEngine
         public void SetNormals(List<Vector3> inNormals) { m_Normals = inNormals.ToArray(); }
         public void SetColors(List<Color> inColors) { m_Colors = inColors.ToArray(); }
         public void SetUVs(int channel, List<Vector2> uvs) => setUvs(channel, uvs.ToArray());
-        public void GetUVs(int channel, List<Vector2> uvs) { uvs.Clear(); uvs.AddRange(getUvs(channel)); }
         public void SetTriangles(List<int> triangles, int submesh, bool calculateBounds = true) => SetTriangles(triangles.ToArray(), submesh, calculateBounds);
         public void SetTriangles(int[] triangles, int submesh, bool calculateBounds = true)
         {
@@ -264,7 +223,6 @@ namespace UnityEngine
             m_Submeshes = new List<int[]>(m_Submeshes) { [submesh] = (int[])triangles.Clone() };
             if (calculateBounds) RecalculateBounds();
         }
-        public int[] GetTriangles(int submesh) => (int[])m_Submeshes[submesh].Clone();
 
         public void RecalculateBounds()
         {
@@ -317,7 +275,6 @@ namespace UnityEngine
         private MaterialPropertyBlock block = new MaterialPropertyBlock();
 
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
 
         public Material sharedMaterial
         {
@@ -348,7 +305,6 @@ namespace UnityEngine
             return m;
         }
 
-        public bool HasPropertyBlock() => !block.isEmpty;
         public void GetPropertyBlock(MaterialPropertyBlock properties) => properties.CopyFrom(block);
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
@@ -376,17 +332,6 @@ namespace UnityEngine
 
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public bool useWorldSpace { get; set; } = true;
-        public bool loop { get; set; }
-
-        public int positionCount
-        {
-            get { return positions.Length; }
-            set { Vector3[] p = new Vector3[Math.Max(0, value)]; Array.Copy(positions, p, Math.Min(p.Length, positions.Length)); positions = p; }
-        }
 
         public void SetPosition(int index, Vector3 position)
         {
@@ -396,7 +341,5 @@ namespace UnityEngine
             positions = p;
         }
         public Vector3 GetPosition(int index) => positions[index];
-        public void SetPositions(Vector3[] newPositions) { positions = (Vector3[])newPositions.Clone(); }
-        public int GetPositions(Vector3[] result) { int n = Math.Min(result.Length, positions.Length); Array.Copy(positions, result, n); return n; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the engine's UI library (UnityEngine.UI): graphics hold their color/sprite/text, a button invokes
+// Stand-in for the engine's UI library (UnityEngine.UI): graphics hold their color/text, a button invokes
 // its listeners, and LayoutUtility measures preferred heights by a simple rule (see GetPreferredHeight).
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -15,15 +15,10 @@ namespace UnityEngine.UI
     {
         private Color m_Color = Color.white;
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public RectTransform rectTransform => transform as RectTransform;
     }
 
     public class Image : Graphic
     {
-        private float m_FillAmount = 1f;
-        public Sprite sprite { get; set; }
-        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public bool preserveAspect { get; set; }
     }
 
     public class Text : Graphic, ILayoutElement
@@ -32,7 +27,6 @@ namespace UnityEngine.UI
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         public int fontSize { get; set; } = 14;
         public float lineSpacing { get; set; } = 1f;
-        public TextAnchor alignment { get; set; }
 
         // No font here: one line per line break, each fontSize * lineSpacing high.
         public virtual float preferredHeight => m_Text.Length == 0 ? 0f : m_Text.Split('\n').Length * fontSize * lineSpacing;
@@ -55,7 +49,6 @@ namespace UnityEngine.UI
             }
             set { m_OnClick = value; eventOwner = GetInstanceID(); }
         }
-        public bool interactable { get; set; } = true;
     }
 
     public static class LayoutUtility
@@ -87,24 +80,12 @@ namespace UnityEngine.UI
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     public class UnityEvent
     {
         private List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners = new List<UnityAction>(listeners) { call }; }
-        public void RemoveListener(UnityAction call) { List<UnityAction> l = new List<UnityAction>(listeners); l.Remove(call); listeners = l; }
-        public void RemoveAllListeners() { listeners = new List<UnityAction>(); }
         public void Invoke() { foreach (UnityAction a in listeners) a(); }
         internal T copy<T>() where T : UnityEvent, new() => new T { listeners = listeners };
-    }
-
-    public class UnityEvent<T0>
-    {
-        private List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) { listeners = new List<UnityAction<T0>>(listeners) { call }; }
-        public void RemoveListener(UnityAction<T0> call) { List<UnityAction<T0>> l = new List<UnityAction<T0>>(listeners); l.Remove(call); listeners = l; }
-        public void RemoveAllListeners() { listeners = new List<UnityAction<T0>>(); }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners) a(arg0); }
     }
 }
