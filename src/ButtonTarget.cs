@@ -1,20 +1,17 @@
 using UnityEngine;
 
 /// <summary>
-/// Something a button sets off. Trigger marks it triggered; Reset makes it ready again.
+/// Something a button sets off: the subclasses do the work in Trigger. The base keeps no state,
+/// so Reset has nothing to clear.
 /// </summary>
 public class ButtonTarget : MonoBehaviour
 {
-    protected bool triggered;
-
     public virtual void Trigger()
     {
         Debug.Log("Button target triggered: " + name);
-        triggered = true;
     }
 
     protected void Reset()
     {
-        triggered = false;
     }
 }

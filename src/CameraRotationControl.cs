@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Turns the camera rig between fixed views. A turn runs for 1/speed seconds and no new turn
-/// is taken until it ends.
+/// Turns the camera rig between fixed views. A turn runs for 1/speed seconds; Rotate takes no new
+/// turn until it ends.
 /// </summary>
 public class CameraRotationControl : MonoBehaviour
 {

@@ -15,12 +15,6 @@ public class MouseCursor : MonoBehaviour
             instance = null;
     }
 
-    // The cursor graphic follows the mouse.
-    void Update()
-    {
-        transform.position = Input.mousePosition;
-    }
-
     /// <summary>
     /// Direction on the ground from the player (or the screen centre) towards the mouse, turned with the camera.
     /// </summary>

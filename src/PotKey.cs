@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A key that lies in a pot until the pot breaks. ResetAll puts every pot key in the scene back
+/// A key found in a pot. ResetAll puts every pot key in the scene back
 /// where and as it started, before a save is applied.
 /// </summary>
 public class PotKey : MonoBehaviour

@@ -14,15 +14,6 @@ public class Text3DAreaTriggered : MonoBehaviour
         textObject.SetActive(false);
     }
 
-    // The player walking into the area shows the text too.
-    void OnTriggerEnter(Collider other)
-    {
-        if (other.CompareTag("Player"))
-        {
-            Trigger();
-        }
-    }
-
     public void Trigger()
     {
         if (ended)

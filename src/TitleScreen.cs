@@ -19,7 +19,7 @@ public class TitleScreen : MonoBehaviour
             instance = null;
     }
 
-    // The options menu opens or closes on the frame after the focus changed, once its own input handling is done.
+    // The options menu opens or closes in the first Update after the focus changed, once its own input handling is done.
     void Update()
     {
         if (optionsMenu && optionsMenu.activeSelf == focus)

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UI_Control : MonoBehaviour
 {
-    // The UI canvases that are hidden for cutscenes, credits and screenshots.
+    // The UI canvases that are hidden for the credits and screenshots.
     static List<UI_Control> canvases = new List<UI_Control>();
 
     void Awake()

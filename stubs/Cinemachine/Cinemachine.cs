@@ -26,8 +26,6 @@ namespace Cinemachine
         public int Priority = 10;
         public Transform LookAt;
 
-        public CameraState State { get; protected set; }
-
         // Builds the state from this object's transform, then lets every enabled extension on it adjust each stage.
         public CameraState UpdateCameraState(float deltaTime)
         {
@@ -47,7 +45,6 @@ namespace Cinemachine
                         extension.InvokePostPipelineStageCallback(this, stage, ref state, deltaTime);
                 }
             }
-            State = state;
             return state;
         }
     }

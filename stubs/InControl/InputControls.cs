@@ -12,7 +12,6 @@ namespace InControl
 
         public bool IsPressed => Value > PressThreshold;
         public bool WasPressed => IsPressed && lastValue <= PressThreshold;
-        public bool WasReleased => !IsPressed && lastValue > PressThreshold;
         public bool HasChanged => Value != lastValue;
 
         internal void Commit()

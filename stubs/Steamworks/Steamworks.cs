@@ -11,7 +11,7 @@ namespace Steamworks
         static readonly Dictionary<string, bool> achievements = new Dictionary<string, bool>();
         static readonly Dictionary<string, int> stats = new Dictionary<string, int>();
 
-        // True after a SetAchievement/SetStat/ClearAchievement/ResetAllStats until StoreStats sends it off.
+        // True after a SetAchievement/SetStat/ResetAllStats until StoreStats sends it off.
         public static bool HasUnstoredChanges { get; private set; }
 
         public static bool SetAchievement(string pchName)
@@ -24,13 +24,6 @@ namespace Steamworks
         public static bool GetAchievement(string pchName, out bool pbAchieved)
         {
             achievements.TryGetValue(pchName, out pbAchieved);
-            return true;
-        }
-
-        public static bool ClearAchievement(string pchName)
-        {
-            achievements[pchName] = false;
-            HasUnstoredChanges = true;
             return true;
         }
 

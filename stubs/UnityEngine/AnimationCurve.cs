@@ -1,7 +1,6 @@
 // Stand-in for the engine's AnimationCurve and Keyframe: cubic Hermite between keys by their tangents,
 // clamped to the first/last key outside the keyed range.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -32,33 +31,6 @@ namespace UnityEngine
             get { return (Keyframe[])m_Keys.Clone(); }
             set { m_Keys = (Keyframe[])value.Clone(); Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time)); }
         }
-        public int length => m_Keys.Length;
-        public Keyframe this[int index] => m_Keys[index];
-
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < m_Keys.Length; i++)
-                if (m_Keys[i].time == key.time) return -1;
-            List<Keyframe> list = new List<Keyframe>(m_Keys) { key };
-            keys = list.ToArray();
-            return Array.FindIndex(m_Keys, k => k.time == key.time);
-        }
-
-        // A key added by time and value gets a smooth tangent: the slope between its neighbours (flat at the ends).
-        public int AddKey(float time, float value)
-        {
-            int i = AddKey(new Keyframe(time, value));
-            if (i > 0 && i < m_Keys.Length - 1)
-            {
-                Keyframe prev = m_Keys[i - 1], next = m_Keys[i + 1];
-                float slope = (next.value - prev.value) / (next.time - prev.time);
-                m_Keys[i].inTangent = slope;
-                m_Keys[i].outTangent = slope;
-            }
-            return i;
-        }
-
-        public void RemoveKey(int index) { List<Keyframe> list = new List<Keyframe>(m_Keys); list.RemoveAt(index); m_Keys = list.ToArray(); }
 
         public float Evaluate(float time)
         {
@@ -81,11 +53,5 @@ namespace UnityEngine
             float slope = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
         }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) =>
-            new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
     }
 }

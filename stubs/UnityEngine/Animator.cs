@@ -10,9 +10,6 @@ namespace UnityEngine
     {
         public string name { get; set; }
         public AnimatorControllerParameterType type { get; set; }
-        public float defaultFloat { get; set; }
-        public int defaultInt { get; set; }
-        public bool defaultBool { get; set; }
     }
 
     public class Animator : Behaviour
@@ -22,9 +19,8 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
         public AnimatorControllerParameter[] parameters => declared.ToArray();
-        public int parameterCount => declared.Count;
 
-        // Host side: the state last started by Play/CrossFade, its layer and normalized time (-Infinity: unspecified).
+        // Host side: the state last started by Play, its layer and normalized time (-Infinity: unspecified).
         public string CurrentState { get; private set; }
         public int CurrentStateLayer { get; private set; }
         public float CurrentStateTime { get; private set; }
@@ -33,10 +29,7 @@ namespace UnityEngine
         public void AddParameter(string name, AnimatorControllerParameterType type, float defaultValue = 0f)
         {
             if (find(name) != null) return;
-            declared.Add(new AnimatorControllerParameter
-            {
-                name = name, type = type, defaultFloat = defaultValue, defaultInt = (int)defaultValue, defaultBool = defaultValue != 0f
-            });
+            declared.Add(new AnimatorControllerParameter { name = name, type = type });
             values = new Dictionary<string, float>(values) { [name] = defaultValue };
         }
 
@@ -60,10 +53,8 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => set(name, value, AnimatorControllerParameterType.Float);
         public float GetFloat(string name) => get(name);
         public void SetInteger(string name, int value) => set(name, value, AnimatorControllerParameterType.Int);
-        public int GetInteger(string name) => (int)get(name);
         public void SetTrigger(string name) => set(name, 1f, AnimatorControllerParameterType.Trigger);
-        public void ResetTrigger(string name) => set(name, 0f, AnimatorControllerParameterType.Trigger);
-        // Host side: a trigger stays set until reset (nothing consumes it here).
+        // Host side: a trigger stays set (nothing consumes it here).
         public bool IsTriggerSet(string name) => GetBool(name);
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
@@ -72,8 +63,5 @@ namespace UnityEngine
             CurrentStateLayer = layer;
             CurrentStateTime = normalizedTime;
         }
-
-        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) =>
-            Play(stateName, layer, normalizedTimeOffset);
     }
 }

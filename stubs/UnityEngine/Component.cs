@@ -16,14 +16,12 @@ namespace UnityEngine
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
 
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => gameObject.GetComponentInParent<T>(includeInactive);
 
-        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
 
         internal void destroyComponent()
@@ -81,12 +79,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine) => routine?.finish();
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines?.ToArray() ?? new Coroutine[0])
-                if (c.routine == routine) c.finish();
-        }
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines?.ToArray() ?? new Coroutine[0]) c.finish();
@@ -101,18 +93,10 @@ namespace UnityEngine
 
     public class YieldInstruction { }
 
-    public sealed class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         private readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
         private readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        private float resumeAt = float.MinValue;
         private Coroutine waitingFor;
         internal bool done;
         internal int steppedFrame;
@@ -120,12 +104,11 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.routine = routine;
             stack.Push(routine);
         }
 
-        // Advances the routine to its next wait: null (next frame), WaitForSeconds, another Coroutine, or a nested
-        // IEnumerator, which runs in place.
+        // Advances the routine to its next wait: null (next frame), another Coroutine, or a nested IEnumerator, which
+        // runs in place.
         internal void step()
         {
             steppedFrame = Time.frameCount;
@@ -136,7 +119,6 @@ namespace UnityEngine
                     if (!waitingFor.done) return;
                     waitingFor = null;
                 }
-                if (resumeAt > Time.time) return;
                 IEnumerator top = stack.Peek();
                 bool more;
                 try { more = top.MoveNext(); }
@@ -149,8 +131,7 @@ namespace UnityEngine
                 }
                 object y = top.Current;
                 if (y is IEnumerator nested) { stack.Push(nested); continue; }
-                if (y is WaitForSeconds w) resumeAt = Time.time + w.seconds;
-                else if (y is Coroutine other) waitingFor = other;
+                if (y is Coroutine other) waitingFor = other;
                 return;
             }
         }

@@ -2,7 +2,7 @@
 // (editor-only drawing in the engine, so the draw calls do nothing here).
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft = 0, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft = 0, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft }
 
     public sealed class GUIStyleState
     {
@@ -14,29 +14,21 @@ namespace UnityEngine
         public GUIStyleState normal { get; set; } = new GUIStyleState();
         public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;
         public int fontSize { get; set; }
-        public bool wordWrap { get; set; }
     }
 
     public class GUI
     {
-        // Host side: the last label drawn, where and in what style, and how many labels so far.
+        // Host side: the last label drawn and how many labels so far.
         public static string LastLabelText { get; private set; }
-        public static Rect LastLabelRect { get; private set; }
-        public static GUIStyle LastLabelStyle { get; private set; }
         public static int LabelCount { get; private set; }
 
-        public static Color color { get; set; } = Color.white;
-
-        public static void Label(Rect position, string text) => Label(position, text, null);
         public static void Label(Rect position, string text, GUIStyle style)
         {
             LastLabelText = text;
-            LastLabelRect = position;
-            LastLabelStyle = style;
             LabelCount++;
         }
 
-        internal static void Reset() { LastLabelText = null; LastLabelRect = default(Rect); LastLabelStyle = null; LabelCount = 0; color = Color.white; }
+        internal static void Reset() { LastLabelText = null; LabelCount = 0; }
     }
 
     public sealed class Gizmos

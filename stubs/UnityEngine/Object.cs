@@ -32,12 +32,9 @@ namespace UnityEngine
         public override int GetHashCode() => id;
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
-        public static T Instantiate<T>(T original) where T : Object => cloneObject(original, null, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             cloneObject(original, null, position, rotation);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => cloneObject(original, parent, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            cloneObject(original, parent, position, rotation);
 
         private static T cloneObject<T>(T original, Transform parent, Vector3? position, Quaternion? rotation) where T : Object
         {
@@ -128,7 +125,6 @@ namespace UnityEngine
             else if (obj is Component c) c.destroyComponent();
             else obj.destroyed = true;
         }
-        public static void DestroyImmediate(Object obj) => Destroy(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {

@@ -7,8 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum QueryTriggerInteraction { UseGlobal = 0, Collide = 2 }
 
     public struct LayerMask
     {
@@ -17,12 +16,10 @@ namespace UnityEngine
             "Player", "Enemy", "Corpses" };
         private int mask;
 
-        public int value { get { return mask; } set { mask = value; } }
         public static implicit operator int(LayerMask mask) => mask.mask;
         public static implicit operator LayerMask(int value) => new LayerMask { mask = value };
 
         public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < names.Length ? names[layer] : "";
         public static int GetMask(params string[] layerNames)
         {
             int m = 0;
@@ -38,18 +35,13 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.GetComponent<Rigidbody>();
     }
 
     public class Physics
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
         public static bool queriesHitTriggers { get; set; } = true;
 
         public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers,
@@ -80,8 +72,7 @@ namespace UnityEngine
                     float gap = Vector3.Distance(p, closest) - radius;
                     if (gap <= 1e-4f)
                     {
-                        Vector3 normal = (p - closest).sqrMagnitude > 1e-12f ? (p - closest).normalized : -dir;
-                        yield return new RaycastHit { collider = c, point = closest, normal = normal, distance = t };
+                        yield return new RaycastHit { collider = c, distance = t };
                         break;
                     }
                     t += gap;
@@ -94,7 +85,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 
         // The point of the collider nearest to the position (the position itself when inside).
         public virtual Vector3 ClosestPoint(Vector3 position) => transform.position;
@@ -189,21 +179,7 @@ namespace UnityEngine
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
-        public float mass { get; set; } = 1f;
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / mass; break;
-                default: velocity += force; break;
-            }
-        }
 
         internal void move(float dt)
         {

@@ -2,16 +2,14 @@
 // next frame, as the engine does) destroys every root object not kept by DontDestroyOnLoad and makes the named
 // scene the active one; the host's part then builds that scene's objects.
 using System;
-using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded => name != null;
     }
 
     public class SceneManager
