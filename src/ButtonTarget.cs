@@ -1,17 +1,20 @@
 using UnityEngine;
 
 /// <summary>
-/// Something a button sets off: the subclasses do the work in Trigger. The base keeps no state,
-/// so Reset has nothing to clear.
+/// Something a button sets off. Trigger marks it triggered; Reset makes it ready again.
 /// </summary>
 public class ButtonTarget : MonoBehaviour
 {
+    protected bool triggered;
+
     public virtual void Trigger()
     {
         Debug.Log("Button target triggered: " + name);
+        triggered = true;
     }
 
     protected void Reset()
     {
+        triggered = false;
     }
 }

@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class _Weapon : MonoBehaviour
 {
-    public enum WeaponType { }
+    public enum WeaponType { Sword, Daggers, Hammer, Umbrella, Spear, Reloader, Hookshot }
 
     public WeaponType type;                 // animator "weapon_type"
     public Color color = Color.white;
