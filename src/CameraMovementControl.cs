@@ -39,9 +39,12 @@ public class CameraMovementControl : MonoBehaviour
         {
             // Focus objects (a boss) pull the point followed towards them by their strength.
             Vector3 goal = target.position;
-            foreach (CameraFocusObject focus in FindObjectsOfType<CameraFocusObject>())
+            foreach (CameraFocusObject focus in CameraFocusObject.focusObjects)
             {
-                goal = Vector3.Lerp(goal, focus.transform.position, Mathf.Clamp01(focus.strength));
+                if (focus.gameObject.activeInHierarchy)
+                {
+                    goal = Vector3.Lerp(goal, focus.transform.position, Mathf.Clamp01(focus.strength));
+                }
             }
             transform.position = Vector3.Lerp(transform.position, goal, Time.deltaTime * followSpeed);
         }
