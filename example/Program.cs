@@ -12,7 +12,8 @@ public static class Program
     }
 
     /// <summary>
-    /// Creates the camera, the boot objects and the player with its items, as the first scene holds them.
+    /// Creates the camera, the boot objects and the player (its model with the animator and head look-at, its
+    /// collider) with its items, as the first scene holds them.
     /// </summary>
     public static void Setup()
     {
@@ -47,6 +48,11 @@ public static class Program
 
         GameObject player = new GameObject("Player");
         player.tag = "Player";
+        GameObject model = new GameObject("PlayerModel");
+        model.transform.SetParent(player.transform);
+        model.AddComponent<Animator>();
+        model.AddComponent<AILookAtIK>();
+        player.AddComponent<CapsuleCollider>();
         player.AddComponent<Rigidbody>();
         player.AddComponent<DamageablePlayer>();
         player.AddComponent<PlayerGlobal>();

@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// Holds the camera's post effect settings (anti-aliasing, ambient occlusion, depth of field,
 /// chromatic aberration) and applies them: each effect component is switched on or off, the
-/// chromatic strength and the focus distance go to the post effect material.
+/// chromatic strength and the focus distance go to the post effect material. At its start, after its own
+/// defaults, the saved config is applied.
 /// </summary>
 public class PostprocessingControl : MonoBehaviour
 {
@@ -46,6 +47,7 @@ public class PostprocessingControl : MonoBehaviour
         SetAAState(aa);
         SetAOState(ao);
         SetDofState(dof);
+        GameConfig.ApplyConfig();
     }
 
     void Update()

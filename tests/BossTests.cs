@@ -14,7 +14,6 @@ public class BossTests : GameTest
     {
         PlayerGlobal p = Scene.Player();
         p.gameObject.layer = LayerMask.NameToLayer("Player");
-        p.gameObject.AddComponent<SphereCollider>();
         hp = p.GetComponent<DamageablePlayer>();
         new GameObject("Globals").AddComponent<Globals>().solidLayersIncHookshot = LayerMask.GetMask("Default");
         BoxCollider wall = new GameObject("Wall").AddComponent<BoxCollider>();

@@ -18,4 +18,18 @@ public class ExampleTests : GameTest
         Assert.True(Logged("Fade In: 0.5"));
         Assert.False(ScreenFade.instance.IsFading());
     }
+
+    [Fact]
+    public void StartAppliesTheSavedConfig()
+    {
+        Directory.CreateDirectory(dataPath);
+        File.WriteAllText(Path.Combine(dataPath, "config.xml"), "<Config><musicVolume>1</musicVolume><language>fr</language><aa>false</aa>" +
+            "<resolution><width>800</width><height>600</height></resolution></Config>");
+        Program.Setup();
+        Host.Frames(2, 1f / 60f);
+
+        Assert.Equal(0.2f, AkSoundEngine.RTPCValues["SettingsMusicVolume"]);
+        Assert.Equal("fr", PixelCrushers.DialogueSystem.DialogueManager.CurrentLanguage);
+        Assert.False(PostprocessingControl.instance.GetAAState());
+    }
 }

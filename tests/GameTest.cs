@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -7,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Base of every test: a fresh data folder, an empty scene and no save loaded, as at the start of a run.
+/// Base of every test: a fresh data folder, an empty scene, no save and no config loaded, as at the start of a run.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -19,6 +20,8 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
         Host.Reset();
         GameSave.currentSave = null;
+        GameConfig.gameConfig = new GameConfig.Config();
+        typeof(GameConfig).GetField("didLoad", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
     }
 
     public void Dispose()

@@ -1,15 +1,12 @@
 using UnityEngine;
 
-/// <summary>The player scene the tests of issue 7 share: the start's scene, the player's animator and head IK, and targets.</summary>
+/// <summary>The player scene the tests share: the start's scene with its player, its sword, input and targets.</summary>
 static class Scene
 {
     public static PlayerGlobal Player()
     {
         Program.Setup();
-        PlayerGlobal p = PlayerGlobal.instance;
-        p.animator = p.gameObject.AddComponent<Animator>();
-        p.gameObject.AddComponent<AILookAtIK>();
-        return p;
+        return PlayerGlobal.instance;
     }
 
     // The start's sword prefab, to add attacks to before it is equipped.

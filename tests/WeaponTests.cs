@@ -45,7 +45,6 @@ public class WeaponTests : GameTest
     public void HammerChargesSlamsWithEnchantAndRolls()
     {
         PlayerGlobal p = Scene.Player();
-        p.gameObject.AddComponent<SphereCollider>();
         new GameObject("Enchants").AddComponent<EnchantController>();
         WeaponAttackReferences w = Scene.Sword();
         GameObject pre = w.gameObject;
