@@ -620,7 +620,7 @@ public class UIMenuOptions : UIMenu
                     RumbleShake.instance.Rumble(1, .2f, RumbleShake.RumbleCurve.Linear);
             }
         }
-		
+		GameConfig.SetBool(id, toggleStates[id]);
 
 		Debug.Log ("Toggle Option : " + id + " now set to toggleStates: " + toggleStates[id]);
 

@@ -202,6 +202,22 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void TogglesByInputAreKeptInTheConfig()
+    {
+        optionsScene(true);
+        Host.Frames(2, dt);
+        foreach (KeyCode k in new[] { KeyCode.Space, KeyCode.Space, KeyCode.Q, KeyCode.S, KeyCode.Space, KeyCode.Space })
+        {
+            press(k);
+            Host.Frames(2, dt);
+        }
+        Assert.False(GameConfig.GetBool("aa") || GameConfig.CanFlashEnemies());
+        GameConfig.gameConfig = new GameConfig.Config();
+        GameConfig.Load();
+        Assert.False(GameConfig.GetBool("aa") || GameConfig.CanFlashEnemies());
+    }
+
+    [Fact]
     public void OptionsTogglesStartFromTheConfigAndApply()
     {
         optionsScene(true);
