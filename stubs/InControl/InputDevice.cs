@@ -1,8 +1,7 @@
 // Stand-in for the InControl input plug-in: a controller. The host creates one, attaches it with
-// InputManager.AttachDevice and sets its controls; vibration and light colour last given are kept for reading.
+// InputManager.AttachDevice and sets its controls; the vibration last given is kept for reading.
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace InControl
 {
@@ -34,10 +33,9 @@ namespace InControl
         public InputControl LeftTrigger => controls[InputControlType.LeftTrigger];
         public InputControl RightTrigger => controls[InputControlType.RightTrigger];
 
-        // Motor speeds and light colour last given to the device.
+        // Motor speeds last given to the device.
         public float LeftMotor { get; private set; }
         public float RightMotor { get; private set; }
-        public Color LightColor { get; private set; }
 
         public InputControl GetControl(InputControlType control)
         {
@@ -82,7 +80,6 @@ namespace InControl
 
         public virtual void SetLightColor(float red, float green, float blue)
         {
-            LightColor = new Color(red, green, blue);
         }
 
         public override string ToString()

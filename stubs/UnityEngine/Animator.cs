@@ -1,5 +1,5 @@
-// Stand-in for the engine's Animator: no state machine; it keeps the parameters (declared by the host or set by
-// the game) and the state last played, so both can be read back.
+// Stand-in for the engine's Animator: no state machine; it keeps the parameters (declared as the game sets them)
+// and the state last played, so both can be read back.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,12 +25,10 @@ namespace UnityEngine
         public int CurrentStateLayer { get; private set; }
         public float CurrentStateTime { get; private set; }
 
-        // Host side: declares a parameter as the controller asset would, with its default value.
-        public void AddParameter(string name, AnimatorControllerParameterType type, float defaultValue = 0f)
+        private void AddParameter(string name, AnimatorControllerParameterType type)
         {
             if (find(name) != null) return;
             declared.Add(new AnimatorControllerParameter { name = name, type = type });
-            values = new Dictionary<string, float>(values) { [name] = defaultValue };
         }
 
         private AnimatorControllerParameter find(string name)

@@ -6,21 +6,12 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        private float m_Aspect = -1f;
-
         public float fieldOfView { get; set; } = 60f;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 5f;
         public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
-        public RenderTexture targetTexture { get; set; }
 
-        public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
-        public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
-        public float aspect
-        {
-            get { return m_Aspect > 0f ? m_Aspect : pixelHeight > 0 ? pixelWidth / (float)pixelHeight : 1f; }
-            set { m_Aspect = value; }
-        }
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+        public float aspect => pixelHeight > 0 ? pixelWidth / (float)pixelHeight : 1f;
 
         // The first enabled camera tagged "MainCamera"; failing that, the first enabled camera (null when none).
         public static Camera main
@@ -38,10 +29,10 @@ namespace UnityEngine
             }
         }
 
-        // Half extents of the view at one unit of depth (or absolute, when orthographic).
+        // Half extents of the view at one unit of depth.
         private Vector2 halfExtent()
         {
-            float h = orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float h = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             return new Vector2(h * aspect, h);
         }
 
@@ -50,7 +41,7 @@ namespace UnityEngine
         {
             Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
             Vector2 e = halfExtent();
-            float d = orthographic ? 1f : local.z;
+            float d = local.z;
             return new Vector3((local.x / (d * e.x) + 1f) * 0.5f, (local.y / (d * e.y) + 1f) * 0.5f, local.z);
         }
 

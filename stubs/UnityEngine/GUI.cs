@@ -18,17 +18,15 @@ namespace UnityEngine
 
     public class GUI
     {
-        // Host side: the last label drawn and how many labels so far.
+        // Host side: the last label drawn.
         public static string LastLabelText { get; private set; }
-        public static int LabelCount { get; private set; }
 
         public static void Label(Rect position, string text, GUIStyle style)
         {
             LastLabelText = text;
-            LabelCount++;
         }
 
-        internal static void Reset() { LastLabelText = null; LabelCount = 0; }
+        internal static void Reset() { LastLabelText = null; }
     }
 
     public sealed class Gizmos

@@ -116,9 +116,6 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
-            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type needed in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-                    if (needed != null && GetComponent(needed) == null) AddComponent(needed);
             if (type == typeof(RectTransform) && !(transform is RectTransform))
                 return transform.becomeRect();
             var c = (Component)Activator.CreateInstance(type, true);

@@ -39,7 +39,6 @@ namespace UnityEngine
             SceneManager.loadPending();
             Time.frameCount++;
             Time.unscaledDeltaTime = dt;
-            Time.unscaledTime += dt;
             Time.realtimeSinceStartup += dt;
             float scaled = dt * Time.timeScale;
             Time.time += scaled;
@@ -171,14 +170,13 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float unscaledDeltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
 
         internal static void reset()
         {
-            time = deltaTime = unscaledDeltaTime = unscaledTime = realtimeSinceStartup = 0f;
+            time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
             fixedDeltaTime = 0.02f;
             timeScale = 1f;
             frameCount = 0;

@@ -30,16 +30,11 @@ namespace UnityEngine
             if (type == LogType.Error || type == LogType.Exception) Errors.Add(text);
             string prefix = type == LogType.Log ? "" : type == LogType.Warning ? "Warning: " : "Error: ";
             Console.Out.WriteLine(prefix + text);
-            Application.raiseLog(text, type);
         }
     }
 
     public class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-        internal static void raiseLog(string text, LogType type) => logMessageReceived?.Invoke(text, "", type);
-
         public static string version => "1.0";
         public static bool isPlaying => true;
         // Set by Quit(); the host reads it and ends the program.
@@ -65,7 +60,6 @@ namespace UnityEngine
         {
             public Dictionary<string, string> strings = new Dictionary<string, string>();
             public Dictionary<string, int> ints = new Dictionary<string, int>();
-            public Dictionary<string, float> floats = new Dictionary<string, float>();
         }
 
         private static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
@@ -88,7 +82,6 @@ namespace UnityEngine
                     Store s = JsonSerializer.Deserialize<Store>(File.ReadAllText(path), options);
                     foreach (var kv in s.strings) values[kv.Key] = kv.Value;
                     foreach (var kv in s.ints) values[kv.Key] = kv.Value;
-                    foreach (var kv in s.floats) values[kv.Key] = kv.Value;
                 }
                 return values;
             }
@@ -110,7 +103,6 @@ namespace UnityEngine
             {
                 if (kv.Value is string str) s.strings[kv.Key] = str;
                 else if (kv.Value is int i) s.ints[kv.Key] = i;
-                else if (kv.Value is float f) s.floats[kv.Key] = f;
             }
             File.WriteAllText(file, JsonSerializer.Serialize(s, options));
         }
@@ -197,14 +189,5 @@ namespace UnityEngine
     {
         public readonly string header;
         public HeaderAttribute(string header) { this.header = header; }
-    }
-    // AddComponent adds the named components first when they are missing.
-    [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
-    public sealed class RequireComponent : Attribute
-    {
-        public Type m_Type0, m_Type1, m_Type2;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
     }
 }

@@ -54,12 +54,8 @@ namespace UnityEngine
             }
         }
 
-        public Shader shader { get; set; }
-        public int renderQueue { get; set; } = 2000;
-
         public Material(Shader shader)
         {
-            this.shader = shader;
             name = shader != null ? shader.name : "";
             SetColor("_Color", Color.white);
         }
@@ -67,8 +63,6 @@ namespace UnityEngine
         public Material(Material source)
         {
             name = source.name;
-            shader = source.shader;
-            renderQueue = source.renderQueue;
             CopyPropertiesFromMaterial(source);
         }
 
@@ -96,11 +90,6 @@ namespace UnityEngine
     {
         public int depth { get; set; }
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-
-        // Host side: what the last Graphics.Blit into this texture drew (source and material, null when none).
-        public Texture BlitSource { get; internal set; }
-        public Material BlitMaterial { get; internal set; }
-        public int BlitCount { get; internal set; }
     }
 
     public sealed class Sprite : Object
@@ -109,27 +98,17 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        // Host side: the last blit (destination null means the screen) and the number of blits so far.
-        public static Texture LastBlitSource { get; private set; }
-        public static RenderTexture LastBlitDestination { get; private set; }
+        // Host side: the material of the last blit and the number of blits so far.
         public static Material LastBlitMaterial { get; private set; }
         public static int BlitCount { get; private set; }
 
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
         {
-            LastBlitSource = source;
-            LastBlitDestination = dest;
             LastBlitMaterial = mat;
             BlitCount++;
-            if (dest != null)
-            {
-                dest.BlitSource = source;
-                dest.BlitMaterial = mat;
-                dest.BlitCount++;
-            }
         }
 
-        internal static void Reset() { LastBlitSource = null; LastBlitDestination = null; LastBlitMaterial = null; BlitCount = 0; }
+        internal static void Reset() { LastBlitMaterial = null; BlitCount = 0; }
     }
 
     // Puts the static rendering state of these stand-ins back to its start (for the host's reset between tests).
@@ -138,31 +117,15 @@ namespace UnityEngine
         internal static void Reset() { Graphics.Reset(); RenderSettings.Reset(); GUI.Reset(); Gizmos.color = Color.white; }
     }
 
-    public enum FogMode { ExponentialSquared = 3 }
-
     public sealed class RenderSettings
     {
         public static Color ambientLight { get; set; }
-        public static float ambientIntensity { get; set; }
-        public static bool fog { get; set; }
-        public static Color fogColor { get; set; }
-        public static FogMode fogMode { get; set; }
-        public static float fogDensity { get; set; }
-        public static float fogStartDistance { get; set; }
-        public static float fogEndDistance { get; set; }
 
         static RenderSettings() { Reset(); }
 
         internal static void Reset()
         {
             ambientLight = new Color(0.212f, 0.227f, 0.259f, 1f);
-            ambientIntensity = 1f;
-            fog = false;
-            fogColor = new Color(0.5f, 0.5f, 0.5f, 1f);
-            fogMode = FogMode.ExponentialSquared;
-            fogDensity = 0.01f;
-            fogStartDistance = 0f;
-            fogEndDistance = 300f;
         }
     }
 

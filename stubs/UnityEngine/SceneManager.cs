@@ -1,12 +1,8 @@
 // Stand-in for the engine's scene loading. There are no scene files here: loading a scene (at the start of the
 // next frame, as the engine does) destroys every root object not kept by DontDestroyOnLoad and makes the named
 // scene the active one; the host's part then builds that scene's objects.
-using System;
-
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0 }
-
     public struct Scene
     {
         public string name { get; internal set; }
@@ -15,8 +11,6 @@ namespace UnityEngine.SceneManagement
     public class SceneManager
     {
         private static string active = "", pending;
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         public static Scene GetActiveScene() => new Scene { name = active };
         public static void LoadScene(string sceneName) => pending = sceneName;
@@ -28,7 +22,6 @@ namespace UnityEngine.SceneManagement
             pending = null;
             foreach (GameObject go in Host.objects.ToArray())
                 if (!go.destroyed && go.transform.parent == null && !go.keepOnLoad && !go.isAsset) Object.Destroy(go);
-            sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
         }
 
         internal static void reset()
