@@ -38,7 +38,7 @@ public class AOArea : MonoBehaviour {
     }
 
     private void Update() {
-		if (timer > 0) {
+		if (timer > 0 && currentArea == this) {
 			timer -= Time.deltaTime / fadeTime;
 			if (timer < 0)
 				timer = 0;

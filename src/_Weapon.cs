@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// One attack of a weapon (light, heavy, roll or hookshot slash), started by its WeaponControl.
 /// An attack runs for slashTime: the player animation and lunge last it, and every fixed step of the
-/// slash the Damageables in reach are found and each is damaged once. While the shared input
+/// slash the Damageables in reach along the heading the attack started with are found and each is
+/// damaged once. While the shared input
 /// lock is on, a new attack is buffered and starts when the lock ends.
 /// </summary>
 public class _Weapon : MonoBehaviour
@@ -33,6 +34,7 @@ public class _Weapon : MonoBehaviour
     protected InputLock inputLock;
     protected EnchantController weaponEnchant;
 
+    protected Vector3 directionVector;      // the heading the attack started with: its lunge and slash keep it
     protected float slashTimer;
     protected float windup;                 // time left before the slash starts hitting
 
@@ -70,6 +72,7 @@ public class _Weapon : MonoBehaviour
         }
         buffered = false;
         updateDirectionVector();
+        directionVector = control.transform.forward;
         animRoot.SetInteger("weapon_type", (int)type);
         animRoot.SetBool("slash", true);
         startPlayerAnimation();
@@ -80,7 +83,7 @@ public class _Weapon : MonoBehaviour
         inputLock.Lock(slashTime);
         if (playerControl)
         {
-            playerControl.SetVelocity(control.transform.forward * getSlashPower());
+            playerControl.SetVelocity(directionVector * getSlashPower());
         }
         return true;
     }
@@ -230,9 +233,8 @@ public class _Weapon : MonoBehaviour
     protected virtual void checkCollisions()
     {
         float reach = slashRadius * slashScale();
-        Transform t = control.transform;
-        Vector3 p = t.position + t.forward * reach;
-        RaycastHit[] rHits = Physics.SphereCastAll(p, reach, t.forward, 0.1f, -1, QueryTriggerInteraction.Collide);
+        Vector3 p = control.transform.position + directionVector * reach;
+        RaycastHit[] rHits = Physics.SphereCastAll(p, reach, directionVector, 0.1f, -1, QueryTriggerInteraction.Collide);
         for (int i = 0; i < rHits.Length; i++)
         {
             if (rHits[i].collider.gameObject != control.gameObject)

@@ -70,10 +70,12 @@ public class HookshotTests : GameTest
         shoot(0.3f);
         Host.Run(0.25f, dt);
         e.transform.position = new Vector3(2, 0, 6);
+        var behind = Scene.Target<DamageableCharacter>(p.transform.position + p.transform.forward);   // the pull turns the player away from the hook
         Scene.Press(KeyCode.V, 0.05f);
         Assert.True(sound("HookShotSlash"));
         Host.Run(1f, dt);
         Assert.True(near(new Vector3(1.9f, 0, 4.9f), p.transform.position));
+        Assert.True(e.GetCurrentHealthPercent() < 1 && behind.GetCurrentHealthPercent() == 1);
         Assert.False(p.InputPaused());
     }
 

@@ -20,8 +20,6 @@ public class ScreenEffectTests : GameTest, IDisposable
         return c;
     }
 
-    public new void Dispose() { GameConfig.gameConfig = new GameConfig.Config(); base.Dispose(); }
-
     internal static Material mat() => new Material(Shader.Find("fx"));
 
     [Fact]
@@ -34,6 +32,8 @@ public class ScreenEffectTests : GameTest, IDisposable
         Assert.Equal(new Color(0.5f, 0, 0, 1), enter(a, 4));
         Assert.Equal(Color.red, enter(a, 4));
         Assert.Equal(new Color(0.5f, 0, 0.5f, 1), enter(b, 2));
+        enter(a, 1);
+        Assert.Equal(Color.blue, enter(b, 8));     // a's fade, cut short, writes no more
     }
 
     static ScreenFade fader(out Image img, Image under)
