@@ -154,7 +154,8 @@ public class BossTests : GameTest
         arena();
         GameRoom room = new GameObject("Room").AddComponent<GameRoom>();
         room.contents = new GameObject("Contents");
-        room.SendMessage("OnTriggerEnter", PlayerGlobal.instance.GetComponent<Collider>());
+        BoxCollider area = room.gameObject.AddComponent<BoxCollider>();
+        (area.size, area.isTrigger) = (Vector3.one * 100, true);
         at(new Vector3(0, 0, -15), new Vector3(0, 0, -40));
         b.SetState(AIState.DecideAttack);
         Host.Frames(2, dt);

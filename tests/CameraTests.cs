@@ -4,10 +4,8 @@ using InControl;
 using UnityEngine;
 using Xunit;
 
-public class CameraTests : GameTest, System.IDisposable
+public class CameraTests : GameTest
 {
-    public new void Dispose() { string e = string.Join("|", UnityEngine.Debug.Errors); base.Dispose(); Assert.Equal("", e); } //SCRATCH
-
     const float Dt = 1f / 60f;
 
     static Camera mainCamera(Vector3 pos)
@@ -126,36 +124,41 @@ public class CameraTests : GameTest, System.IDisposable
     public void RotationZonesTurnTheCameraOncePerZoneWithTheirJingle()
     {
         var cr = new GameObject("CamRot").AddComponent<CameraRotationControl>();
-        var player = new GameObject("Player") { tag = "Player" }.AddComponent<BoxCollider>();
+        var player = new GameObject("Player") { tag = "Player" }.AddComponent<Rigidbody>();
+        player.gameObject.AddComponent<BoxCollider>();
+        player.position = Vector3.left * 10;
         CameraRotationPointSimple zone(float angle)
         {
             var go = new GameObject("Zone");
-            go.AddComponent<BoxCollider>();
+            go.transform.position = Vector3.right * angle / 10;
+            go.AddComponent<BoxCollider>().isTrigger = true;
             var z = go.AddComponent<CameraRotationPointSimple>();
             z.rotationTarget = angle;
             z.speed = 2;
             z.wwiseSoundTrigger = "Cam_Jingle";
             return z;
         }
+        void walk(Component into) { player.position = into.transform.position; Host.Frames(2, Dt); }
         CameraRotationPointSimple a = zone(90), b = zone(0);
         Host.Frame(Dt);
 
-        b.gameObject.SendMessage("OnTriggerEnter", new GameObject("Rock").AddComponent<BoxCollider>());
+        Scene.Target<Rigidbody>(b.transform.position);   // a rock rolling into b turns nothing
+        Host.Frames(2, Dt);
         Assert.False(cr.IsRotating());
-        a.gameObject.SendMessage("OnTriggerEnter", player);
+        walk(a);
         Assert.True(cr.IsRotating());
-        b.gameObject.SendMessage("OnTriggerEnter", player);   // refused while turning: b may retry
+        walk(b);   // refused while turning: b may retry
         Assert.True(Logged("Camera rotation refused"));
         Host.Run(0.6f, Dt);
         Assert.False(cr.IsRotating());
         Assert.Equal(90f, cr.transform.eulerAngles.y, 1);
 
-        a.gameObject.SendMessage("OnTriggerEnter", player);   // the zone that last turned it does nothing
+        walk(a);   // the zone that last turned it does nothing
         Assert.False(cr.IsRotating());
-        b.gameObject.SendMessage("OnTriggerEnter", player);
+        walk(b);
         Host.Run(0.6f, Dt);
         Assert.Equal(0f, Mathf.DeltaAngle(0, cr.transform.eulerAngles.y), 1);
-        a.gameObject.SendMessage("OnTriggerEnter", player);   // turns again, the jingle played once only
+        walk(a);   // turns again, the jingle played once only
         Assert.True(cr.IsRotating());
         Assert.Single(AkSoundEngine.PostedEvents, e => e.eventName == "Cam_Jingle");
 

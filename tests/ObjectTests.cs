@@ -10,16 +10,17 @@ public class ObjectTests : GameTest
     {
         PlayerGlobal p = Scene.Player();
         new GameObject("Shake").AddComponent<ScreenShake>();
-        ShockwaveBullet b = new GameObject("Wave").AddComponent<ShockwaveBullet>();
+        ShockwaveBullet b = Scene.Target<ShockwaveBullet>(new Vector3(-4, 0, 0));
+        b.GetComponent<Collider>().isTrigger = true;
         b.gameObject.AddComponent<GroundSensor>();
         b.wwiseEventId = "WaveGo"; b.wwiseEventIdDestroy = "WaveEnd";
         b.Shoot(Vector3.right, 0.5f);
         Host.Run(0.2f, dt);
         Assert.True(Scene.Posted("WaveGo") && !Scene.Posted("WaveEnd"));
-        Assert.Equal(2f, b.transform.position.x, 3);
+        Assert.Equal(-2f, b.transform.position.x, 3);
         Assert.NotEqual(Vector3.zero, ScreenShake.instance.GetOffset());
-        Scene.Touch(b);
-        Host.Frame(dt);
+        Assert.Equal(5, p.GetHealth());
+        Host.Run(0.2f, dt);     // flies into the player
         Assert.True(p.GetHealth() == 4 && b == null && Scene.Posted("WaveEnd"));
     }
 
@@ -72,7 +73,8 @@ public class ObjectTests : GameTest
     static TMPro.TMP_Text talk(bool fromEnd, out GameObject after)
     {
         Scene.Player();
-        NPCCharacter npc = new GameObject("Gravedigger").AddComponent<NPCCharacter>();
+        NPCCharacter npc = Scene.Target<NPCCharacter>(new Vector3(3, 0, 0));
+        npc.GetComponent<Collider>().isTrigger = true;
         npc.dialogueId = "ctxt_trinkets_active";
         npc.speechBubble = new GameObject("Bubble");
         npc.speechText = npc.speechBubble.AddComponent<TMPro.TextMeshPro>();
@@ -81,8 +83,9 @@ public class ObjectTests : GameTest
         t.fromEndOfText = fromEnd;
         t.activateObjects = new[] { after = new GameObject("After") };
         after.SetActive(false);
-        Host.Run(0.5f, dt);
-        Scene.Touch(npc);
+        Host.Run(0.48f, dt);
+        PlayerGlobal.instance.transform.position = npc.transform.position;     // met at the next physics step
+        Host.Frame(dt);
         return npc.speechText;
     }
 

@@ -92,17 +92,18 @@ public class PlayerDamageTests : GameTest
     public void HpPickupHealsThePlayerShowsItsEffectAndIsGone()
     {
         PlayerGlobal p = Scene.Player();
-        HpPickup h = Scene.Target<HpPickup>(new Vector3(2, 0, 0));
+        HpPickup h = Scene.Target<HpPickup>(new Vector3(3, 0, 0));
+        h.GetComponent<Collider>().isTrigger = true;
         h.pickupPrefab = Host.Prefab("Fx");
         h.pickupPrefab.AddComponent<Light>();
+        Scene.Target<Rigidbody>(new Vector3(3, 0, 0));     // a rock lying in it takes nothing
         Host.Frame(dt);
         hit(p.GetComponent<DamageablePlayer>(), 2);
-        h.SendMessage("OnTriggerEnter", h.GetComponent<Collider>());
         Assert.Null(Object.FindObjectOfType<Light>());
-        Scene.Touch(h);
-        Host.Frame(dt);
+        p.SetVelocity(Vector3.right * 5);
+        Host.Run(0.5f, dt);
         Assert.True(p.GetHealth() == 4 && h == null);
-        Assert.Equal(new Vector3(2, 0, 0), Object.FindObjectOfType<Light>().transform.position);
+        Assert.Equal(new Vector3(3, 0, 0), Object.FindObjectOfType<Light>().transform.position);
     }
 
     [Fact]

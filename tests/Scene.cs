@@ -28,11 +28,4 @@ static class Scene
     }
 
     public static bool Posted(string e) => AkSoundEngine.PostedEvents.Exists(p => p.eventName == e);
-
-    // The player walking into c's trigger.
-    public static void Touch(Component c)
-    {
-        GameObject p = PlayerGlobal.instance.gameObject;
-        c.SendMessage("OnTriggerEnter", p.GetComponent<Collider>() ?? p.AddComponent<CapsuleCollider>());
-    }
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class ScreenEffectTests : GameTest, IDisposable
+public class ScreenEffectTests : GameTest
 {
     const float Dt = 0.125f;
     internal static readonly AnimationCurve line = AnimationCurve.Linear(0, 0, 1, 1);
@@ -27,10 +27,16 @@ public class ScreenEffectTests : GameTest, IDisposable
     {
         HBAO ao = Make<HBAO>(null, Make<CameraMovementControl>().gameObject);
         AOArea a = Make<AOArea>(x => { x.color = Color.red; x.fadeTime = 1; }), b = Make<AOArea>(x => { x.color = Color.blue; x.fadeTime = 0.5f; });
-        Color enter(AOArea x, int frames) { x.SendMessage("OnTriggerEnter", (Collider)null); Host.Frames(frames, Dt); return ao.aoSettings.baseColor; }
-        Host.Frame(Dt);
+        b.transform.position = Vector3.right * 5;
+        a.gameObject.AddComponent<BoxCollider>().isTrigger = b.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+        Rigidbody walker = Make<Rigidbody>();
+        walker.gameObject.AddComponent<SphereCollider>();
+        // The walker steps into x (or out of both) and stays for some frames.
+        Color enter(AOArea x, int frames) { walker.position = x ? x.transform.position : Vector3.left * 5; Host.Frames(frames, Dt); return ao.aoSettings.baseColor; }
+        enter(null, 1);
         Assert.Equal(new Color(0.5f, 0, 0, 1), enter(a, 4));
-        Assert.Equal(Color.red, enter(a, 4));
+        enter(null, 1);
+        Assert.Equal(Color.red, enter(a, 3));
         Assert.Equal(new Color(0.5f, 0, 0.5f, 1), enter(b, 2));
         enter(a, 1);
         Assert.Equal(Color.blue, enter(b, 8));     // a's fade, cut short, writes no more

@@ -58,6 +58,7 @@ namespace UnityEngine
                 broadcast("FixedUpdate");
                 foreach (Rigidbody body in components.OfType<Rigidbody>().ToArray())
                     if (body.gameObject.live) body.move(Time.fixedDeltaTime);
+                Physics.sendTriggers();
             }
 
             Time.deltaTime = scaled;

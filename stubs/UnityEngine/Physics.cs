@@ -1,6 +1,6 @@
 // Stand-in for the engine's physics: colliders (box, sphere, capsule; a plain Collider is a point), Linecast and
 // SphereCastAll against the enabled colliders of live objects, Rigidbody (moved by its velocity each fixed step by
-// the host, no gravity or collision response), layers and layer masks.
+// the host, no gravity or collision response), trigger entries, layers and layer masks.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -78,6 +78,42 @@ namespace UnityEngine
                     t += gap;
                 }
             }
+        }
+
+        // The pairs of colliders that overlapped at the last fixed step.
+        private static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+        // Run by the host after the bodies move: a collider and a trigger collider that begin to overlap (one of their
+        // objects holding a Rigidbody) each get OnTriggerEnter with the other's collider, once per entry.
+        internal static void sendTriggers()
+        {
+            Collider[] all = Host.components.OfType<Collider>().Where(c => c.enabled && c.gameObject.live).ToArray();
+            var now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < all.Length; i++)
+                for (int j = i + 1; j < all.Length; j++)
+                {
+                    Collider a = all[i], b = all[j];
+                    if (!(a.isTrigger || b.isTrigger) || a.gameObject == b.gameObject || !a.gameObject.live || !b.gameObject.live) continue;
+                    if (a.GetComponent<Rigidbody>() == null && b.GetComponent<Rigidbody>() == null || !overlap(a, b)) continue;
+                    now.Add((a, b));
+                    if (touching.Contains((a, b))) continue;
+                    a.gameObject.SendMessage("OnTriggerEnter", b);
+                    b.gameObject.SendMessage("OnTriggerEnter", a);
+                }
+            touching = now;
+        }
+
+        // Two convex shapes overlap when alternately taking the closest point of each to the other's meets a common point.
+        private static bool overlap(Collider a, Collider b)
+        {
+            Vector3 p = b.bounds.center;
+            for (int i = 0; i < 32; i++)
+            {
+                Vector3 q = a.ClosestPoint(p);
+                p = b.ClosestPoint(q);
+                if (Vector3.Distance(p, q) <= 1e-4f) return true;
+            }
+            return false;
         }
     }
 
