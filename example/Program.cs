@@ -48,6 +48,7 @@ public static class Program
 
         GameObject player = new GameObject("Player");
         player.tag = "Player";
+        player.layer = LayerMask.NameToLayer("Player");
         GameObject model = new GameObject("PlayerModel");
         model.transform.SetParent(player.transform);
         model.AddComponent<Animator>();

@@ -13,7 +13,6 @@ public class BossTests : GameTest
     void arena(bool active = true)
     {
         PlayerGlobal p = Scene.Player();
-        p.gameObject.layer = LayerMask.NameToLayer("Player");
         hp = p.GetComponent<DamageablePlayer>();
         new GameObject("Globals").AddComponent<Globals>().solidLayersIncHookshot = LayerMask.GetMask("Default");
         BoxCollider wall = new GameObject("Wall").AddComponent<BoxCollider>();
