@@ -5,8 +5,8 @@ using UnityEngine;
 /// One attack of a weapon (light, heavy, roll or hookshot slash), started by its WeaponControl.
 /// An attack runs for slashTime: the player animation and lunge last it, and every fixed step of the
 /// slash the Damageables in reach along the heading the attack started with are found and each is
-/// damaged once. While the shared input
-/// lock is on, a new attack is buffered and starts when the lock ends.
+/// damaged once. While the shared input lock is on, a new attack is buffered and starts when the
+/// lock ends.
 /// </summary>
 public class _Weapon : MonoBehaviour
 {
