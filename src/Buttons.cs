@@ -440,11 +440,9 @@ public class Buttons : MonoBehaviour
     bool tryExecuteSwap(){
         bool success = false;
         if(targetSwapAction != null && swapBind != null){
-            targetSwapAction.ClearBindings();
-            success = targetSwapAction.AddBinding(swapBind);
+            success = targetSwapAction.ReplaceBinding(oldSwapBind, swapBind);
             if(fromSwapAction != null){
-                fromSwapAction.ClearBindings();
-                fromSwapAction.AddBinding(oldSwapBind);
+                fromSwapAction.ReplaceBinding(swapBind, oldSwapBind);
             }
             Debug.Log("JDTestnew - targetAction: " + targetSwapAction.Name + " targetBind: " + swapBind.Name + " fromAction: " + (fromSwapAction != null ? fromSwapAction.Name : "none") + " oldBind: " + (oldSwapBind != null ? oldSwapBind.Name : "none"));
             Debug.Log("STEAL: swap success: " + success + " old: " + (oldSwapBind != null ? oldSwapBind.Name : "none") + " new: " + swapBind.Name + " target: " + targetSwapAction.Name);

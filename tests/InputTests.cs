@@ -175,7 +175,12 @@ public class InputTests : GameTest
 
         rebind("MenuOk", KeyCode.Q);
         Assert.Equal("Q", Buttons.GetKey("MenuOk", BindingSourceType.None).Name);
-        Assert.Equal("Space", Buttons.GetKey("MenuBack", BindingSourceType.None).Name);
+        Assert.Equal("Space", Buttons.GetKey("MenuBack", BindingSourceType.KeyBindingSource).Name);
+        key(KeyCode.C, true);
+        Assert.True(Buttons.Held("MenuOk"));
+        key(KeyCode.C, false);
+        Assert.Equal("A", Buttons.GetKey("MenuOk", BindingSourceType.DeviceBindingSource).Name);
+        Assert.Equal("B", Buttons.GetKey("MenuBack", BindingSourceType.DeviceBindingSource).Name);
         Assert.Equal("Q", Buttons.GetKey("Shoot", BindingSourceType.KeyBindingSource).Name);
 
         Buttons.instance.SaveBindings();
