@@ -115,9 +115,12 @@ public class GameConfig
 		gameConfig.fullscreen = Screen.fullScreen;
 		Screen.fullScreenMode = FullScreenMode.FullScreenWindow;
 
-		gameConfig.aa = PostprocessingControl.instance.GetAAState();
-		gameConfig.ao = PostprocessingControl.instance.GetAOState();
-		gameConfig.dof = PostprocessingControl.instance.GetDofState();
+		if(PostprocessingControl.instance)
+		{
+			gameConfig.aa = PostprocessingControl.instance.GetAAState();
+			gameConfig.ao = PostprocessingControl.instance.GetAOState();
+			gameConfig.dof = PostprocessingControl.instance.GetDofState();
+		}
 		gameConfig.reflections = true;
 		gameConfig.vsync = true;
 		gameConfig.uinput = false;

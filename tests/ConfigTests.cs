@@ -36,6 +36,13 @@ public class ConfigTests : GameTest
         Assert.True(GameConfig.GetBool("reflections"));
     }
 
+    [Fact]
+    public void ConfigIsReadBeforeTheCameraStarts()
+    {
+        Assert.True(GameConfig.GetBool("blood"));
+        Assert.True(File.Exists(configFile));
+    }
+
     [Theory]
     [InlineData("garbage", true)]
     [InlineData("<Config><musicVolume>2</musicVolume></Config>", true)]
