@@ -917,6 +917,7 @@ public class GameSave
         string backupDest = Path.Combine(Application.persistentDataPath, "SAVEDATA/Save_" + saveId + ".bak");
         Debug.Log("Load file (SAFE): " + destination);
 
+        didLoad = false;
         if (loadBinaryFile(destination))
         {
             didLoad = true;

@@ -151,8 +151,9 @@ public class SaveTests : GameTest
         Assert.False(new GameSave("4").LoadBinary());
 
         save.Save();
+        Assert.True(save.LoadBinarySafe());
         save.Erase();
-        Assert.False(new GameSave("4").LoadBinarySafe());
+        Assert.False(save.LoadBinarySafe());
         Assert.True(Logged("GAMESAVE: Failed Load"));
     }
 
