@@ -61,7 +61,7 @@ public class RumbleShake : MonoBehaviour
 
         if (ID != null)
         {
-            if(str>0)
+            if(str>0 && P < 1f)
             {
                 float xMod = 1; float yMod = 1;
                 if (rumbleSide < 0) yMod = 1f + rumbleSide;

@@ -110,7 +110,7 @@ public class WeaponAttackReferences : MonoBehaviour
 
 	public bool CanFinishSlash()
 	{
-		if (lightAttack.IsSlashActive() || heavyAttack.IsSlashActive() || rollAttack.IsSlashActive())
+		if (lightAttack.IsSlashActive() || (heavyAttack && heavyAttack.IsSlashActive()) || (rollAttack && rollAttack.IsSlashActive()))
 			return false;
 
 		return true;

@@ -51,6 +51,8 @@ public class RumbleLightTests : GameTest
         Assert.Equal(0f, pad.RightMotor, 4);
         r.RumbleRanged(1, new Vector3(0, 1, 40));
         Assert.Equal(0.5f, pad.LeftMotor, 4);
+        Host.Frame(0.1f);
+        Assert.Equal(0f, pad.LeftMotor);
 
         GameConfig.SetBool("rumble", false);
         r.StopAll();
