@@ -93,7 +93,8 @@ public class AchievementControl
     {
         if (!unlockedAchievements.Contains(id))
         {
-            unlockedAchievements.Add(id);
+            if (SteamManager.Initialized)
+                unlockedAchievements.Add(id);
             unlockAchievement_Steam(id);
         }
     }

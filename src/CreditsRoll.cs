@@ -56,7 +56,8 @@ public class CreditsRoll : MonoBehaviour
 		PlayerGlobal.GetCamera().backgroundColor = Color.black;
 
 
-		PlayerGlobal.instance.PlayAnim("Idle_Blend");
+		if(PlayerGlobal.instance)
+			PlayerGlobal.instance.PlayAnim("Idle_Blend");
 
 	}
 	

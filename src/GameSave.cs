@@ -310,8 +310,7 @@ public class GameSave
             }
             Debug.Log("Temp spawn LevelSpawn.currentSpawnID: " + LevelSpawn.currentSpawnID + " spawnIdT: " + spawnIdT);
         }
-
-        if (spawnId != "")
+        else if (spawnId != "")
         {
             LevelSpawn.currentSpawnID = spawnId;
             Debug.Log("Override spawn LevelSpawn.currentSpawnID: " + LevelSpawn.currentSpawnID + " with: " + spawnId);
@@ -663,6 +662,7 @@ public class GameSave
 
 
         dataToSave.weapon = weaponId;
+        dataToSave.arrows = arrowId;
         if (PlayerEquipment.instance)
         {
             InventoryItem it = PlayerEquipment.instance.GetRightHandWeapon();

@@ -37,6 +37,10 @@ public class LoadingCircle : MonoBehaviour
 			if (percent > 0f)
 			{
 				percent -= Time.deltaTime * 5f;
+				if (percent <= 0f)
+				{
+					textObject.SetActive(false);
+				}
 			}
 			
 			instance.meshRenderer.material.SetFloat("_Percent", percent);

@@ -19,7 +19,7 @@ public class SkinnedMeshBaker : MonoBehaviour
 			{
 				if(bakedMeshes[i] != null)
 				{
-					bakedMeshes[i].Clear();
+					Destroy(bakedMeshes[i]);
 				}
 			}
 		}

@@ -243,8 +243,13 @@ public class _ChargeWeapon : _Weapon
 		{
 			damageTotal = EnchantController.instance.DamageModifier(damageTotal); 
 		}
-		storedCharge = 0;
         return dmg.ReceiveDamage(damageTotal, poiseDamage, transform.position, impactPos, Damageable.DamageType.Standard);
     }
+
+	protected override void finishSlash(bool forceFinish = false)
+	{
+		base.finishSlash(forceFinish);
+		storedCharge = 0;
+	}
 
 }

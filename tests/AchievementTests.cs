@@ -40,8 +40,8 @@ public class AchievementTests : GameTest
         AchievementControl.CheckAchievementsInSaveFile(save);
         AchievementControl.CheckAchievementsInSaveFile(null);
 
-        Assert.True(steamHas("ach_bomb") && steamHas("ach_hook"));
-        Assert.False(steamHas("ach_king") || steamHas("not_an_achievement") || steamHas("ach_tsa"));
+        Assert.True(steamHas("ach_bomb") && steamHas("ach_hook") && steamHas("ach_king"));
+        Assert.False(steamHas("not_an_achievement") || steamHas("ach_tsa"));
         Assert.False(SteamUserStats.HasUnstoredChanges);
         AchievementControl.ResetStats();
         AchievementControl.UnlockAchievement("ach_bomb");

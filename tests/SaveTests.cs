@@ -107,19 +107,18 @@ public class SaveTests : GameTest
     }
 
     [Fact]
-    public void SpawnPointsTemporaryFirstButTheSavedDoorWins()
+    public void SpawnPointsTakeTheTemporaryOneFirst()
     {
         GameSave save = new GameSave("3");
         save.SetSpawnPoint("lvl_A", "door_a");
         save.SetTempSpawnPoint("lvl_B", "door_b");
         Assert.Equal(("lvl_B", "door_b"), (save.GetSpawnScene(), save.GetSpawnID()));
         save.LoadSpawnPoint();
-        Assert.Equal("door_a", LevelSpawn.currentSpawnID);
-        save.SetSpawnPoint("lvl_A", "");
-        save.LoadSpawnPoint();
         Assert.Equal("door_b", LevelSpawn.currentSpawnID);
         save.ClearTempSpawn();
-        Assert.Equal(("lvl_A", ""), (save.GetSpawnScene(), save.GetSpawnID()));
+        Assert.Equal(("lvl_A", "door_a"), (save.GetSpawnScene(), save.GetSpawnID()));
+        save.LoadSpawnPoint();
+        Assert.Equal("door_a", LevelSpawn.currentSpawnID);
     }
 
     [Fact]

@@ -34,7 +34,7 @@ public class SceneObjectTests : GameTest
         Mesh baked = f.sharedMesh;
         Assert.Equal(("_bakedMesh", 3, Vector3.up, skin.sharedMaterial), (f.name, baked.vertexCount, f.transform.position, f.GetComponent<MeshRenderer>().sharedMaterial));
         Assert.False(skin.gameObject.activeSelf || skin.enabled || root.transform.GetChild(0).gameObject.activeSelf || root.enabled);
-        Object.Destroy(root.gameObject); Assert.Equal(0, baked.vertexCount);
+        Object.Destroy(root.gameObject); Assert.True(baked == null);
     }
 
     [Fact]
