@@ -177,7 +177,7 @@ public class Betty : AI_Brain
 		switch( GetState() )
 		{
 		case AIState.MegaDash:
-			if( Physics.Linecast( transform.position + Vector3.up , transform.position + dashVector*4 + Vector3.up , (int)Globals.instance.solidLayersIncHookshot ) )
+			if( Physics.Linecast( transform.position + Vector3.up , transform.position + dashVector*4 + Vector3.up , Globals.instance.solidLayersIncHookshot ) )
 			{
 				wallSmash();
 			}
@@ -438,7 +438,7 @@ public class Betty : AI_Brain
 
 		body.velocity = -dashVector*dashSpeed*1f;
 
-		GameObject impact = (GameObject)Instantiate( impactPrefab , transform.position + dashVector*3 + Vector3.up*3 , Quaternion.identity );
+		GameObject impact = Instantiate( impactPrefab , transform.position + dashVector*3 + Vector3.up*3 , Quaternion.identity );
 		impact.transform.up = -dashVector;
 
 		rollerParticles( false );
@@ -1018,7 +1018,7 @@ public class Betty : AI_Brain
 			canTurn = true;
 			turnSpeed = 5;
 
-			GameObject o = Instantiate( snowballPrefab , snowballBone.position , Quaternion.identity ) as GameObject;
+			GameObject o = Instantiate( snowballPrefab , snowballBone.position , Quaternion.identity );
 			o.transform.SetParent( snowballBone );
 			snowballBullet = o.GetComponent<Bullet>();
 			snowballBullet.GetComponent<Rigidbody>().isKinematic = true;
@@ -1081,7 +1081,7 @@ public class Betty : AI_Brain
 	{
 		Vector3 o = (leftHandPos+rightHandPos)*0.5f;
 		o.y = roomCentre.position.y;
-		GameObject impact = (GameObject)Instantiate( impactPrefab , o , Quaternion.identity );
+		GameObject impact = Instantiate( impactPrefab , o , Quaternion.identity );
 		impact.transform.localScale = Vector3.one*0.9f;
 	}
 
@@ -1100,7 +1100,7 @@ public class Betty : AI_Brain
 
 				pos = pos.normalized*Random.Range( 6 , roomSize );
 
-				Icicle icicle = ((GameObject)Instantiate( iciclePrefab , roomCentre.position + new Vector3( pos.x , 200 , pos.z ) , Quaternion.Euler( 0 , Random.Range( 0f , 360f ) , 0 ) )).GetComponent<Icicle>();
+				Icicle icicle = Instantiate( iciclePrefab , roomCentre.position + new Vector3( pos.x , 200 , pos.z ) , Quaternion.Euler( 0 , Random.Range( 0f , 360f ) , 0 ) ).GetComponent<Icicle>();
 
 				if( icicle )
 				{

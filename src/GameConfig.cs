@@ -195,8 +195,8 @@ public class GameConfig
 		if(didLoad)
 		{
 			Debug.Log("Apply wwise: " + (gameConfig.musicVolume / 5f));
-			SoundEngine.SetFloat("SettingsMusicVolume", (float)gameConfig.musicVolume / 5f);
-			SoundEngine.SetFloat("SettingsSfxVolume", (float)gameConfig.sfxVolume / 5f);
+			SoundEngine.SetFloat("SettingsMusicVolume", gameConfig.musicVolume / 5f);
+			SoundEngine.SetFloat("SettingsSfxVolume", gameConfig.sfxVolume / 5f);
 		}
 	}
 
