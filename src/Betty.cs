@@ -509,12 +509,12 @@ public class Betty : AI_Brain
 
 	public override bool SetState ( AIState newState )
 	{
-		bool save = base.SetState( newState );
+		bool changed = base.SetState( newState );
 
 		bool facing = false;
 		bool right = false;
 
-		if( save )
+		if( changed )
 		{
 			switch( newState )
 			{
@@ -623,7 +623,7 @@ public class Betty : AI_Brain
 			}
 		}
 
-		return save;
+		return changed;
 	}
 
 	Vector3 getJumpEndWithPhysics ()
@@ -663,9 +663,9 @@ public class Betty : AI_Brain
 
 	bool IsInFront ()
 	{
-		float up = Vector3.Dot( pDiffNormalized , transform.forward );
+		float dot = Vector3.Dot( pDiffNormalized , transform.forward );
 
-		return up < -0.4f;
+		return dot < -0.4f;
 	}
 
 	bool IsOnRight ()

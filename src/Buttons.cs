@@ -452,8 +452,8 @@ public class Buttons : MonoBehaviour
         return success;
     }
 
-    void AddButton(string id, InControl.PlayerAction it, string linkedBind = ""){
-        buttonList.Add(id, new Button(id, it, linkedBind));
+    void AddButton(string id, InControl.PlayerAction action, string linkedBind = ""){
+        buttonList.Add(id, new Button(id, action, linkedBind));
     }
 
     public string GetBindingName(string buttonId)
