@@ -454,9 +454,7 @@ public class Betty : AI_Brain
 
 	Vector3 getLandPos ()
 	{
-		Vector3 a = transform.position - dashVector.normalized*10;
-				
-		return lockPointToRoomBounds( a );
+		return lockPointToRoomBounds( transform.position - dashVector.normalized*10 );
 	}
 
 	void hitWall_ReturnToGround ()

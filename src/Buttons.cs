@@ -467,8 +467,7 @@ public class Buttons : MonoBehaviour
     }
     
     void listBindings(){
-        var t = actions.Shoot;
-        var list = t.Bindings;
+        var list = actions.Shoot.Bindings;
 
         Debug.Log("Dodge bindings: ");
         for(int i = 0; i < list.Count; i++){
