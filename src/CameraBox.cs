@@ -29,8 +29,8 @@ public class CameraBox : MonoBehaviour
         {
             outer = outerBox.ClosestPoint(inner + (cVector.normalized * falloff));
             Vector3 totalVector = outer - inner;
-            float tVector = totalVector.magnitude;
-            float t = cVector.magnitude / tVector;
+            float totalDist = totalVector.magnitude;
+            float t = cVector.magnitude / totalDist;
         }
     }
 
@@ -41,9 +41,9 @@ public class CameraBox : MonoBehaviour
         falloffSize.z = falloff + falloff + box.size.z;
         falloffSize.y = box.size.y;
         outerBox.size = falloffSize;
-        float distOntal = falloff + falloff;
-        float xfal = falloff / distOntal;
-        float zfal = falloff / distOntal;
+        float distTotal = falloff + falloff;
+        float xfal = falloff / distTotal;
+        float zfal = falloff / distTotal;
     }
 
     private void OnDrawGizmosSelected()
