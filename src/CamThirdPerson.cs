@@ -42,8 +42,7 @@ public class CamThirdPerson : MonoBehaviour {
 	}
 
 	Vector3 getTranslatePosition() {
-		Vector3 trackPos = trackTransform.position + Vector3.up * heightOffset;
-		Vector3 lookPos = trackPos;
+		Vector3 lookPos = trackTransform.position + Vector3.up * heightOffset;
 		if (lockedOnTransform != null) {
 			lookPos = (lookPos + lockedOnTransform.position) * 0.5f;
 		}
