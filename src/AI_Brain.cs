@@ -2,22 +2,22 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the enemies' brains: holds the animator, body and health source of the enemy and its current state.
-/// ce is the brain's state timer: a subclass sets it and counts it down in its own FixedUpdate.
+/// stateTimer is the brain's state timer: a subclass sets it and counts it down in its own FixedUpdate.
 /// </summary>
 public class AI_Brain : MonoBehaviour
 {
-    protected Animator cg;
+    protected Animator anim;
     protected Rigidbody body;
-    protected DamageableCharacter cf;
-    protected float ce;
+    protected DamageableCharacter damageable;
+    protected float stateTimer;
 
     private AIState state = AIState.Wait;
 
     protected virtual void Start()
     {
-        cg = GetComponentInChildren<Animator>();
+        anim = GetComponentInChildren<Animator>();
         body = GetComponent<Rigidbody>();
-        cf = GetComponent<DamageableCharacter>();
+        damageable = GetComponent<DamageableCharacter>();
     }
 
     protected AIState GetState()

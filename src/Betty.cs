@@ -97,15 +97,15 @@ public class Betty : AI_Brain
 
 	public void OnDeath()
 	{
-		foreach( AnimatorControllerParameter parameter in cg.parameters )
+		foreach( AnimatorControllerParameter parameter in anim.parameters )
 		{
 			if( parameter.type == AnimatorControllerParameterType.Bool || parameter.type == AnimatorControllerParameterType.Trigger ) 
 			{
-				cg.SetBool( parameter.name , false );
+				anim.SetBool( parameter.name , false );
 			}
 		}
 
-		cg.SetBool( "dead" , true );
+		anim.SetBool( "dead" , true );
 		enabled = false;
 
 		body.isKinematic = true;
@@ -122,7 +122,7 @@ public class Betty : AI_Brain
 
 	void calculatePhase ()
 	{
-		float hp = cf.GetCurrentHealthPercent();
+		float hp = damageable.GetCurrentHealthPercent();
 
 		if( hp > 0.6f ) bossPhase = Phase.One;
 		else if( hp > 0.3f ) bossPhase = Phase.Two;
@@ -133,8 +133,8 @@ public class Betty : AI_Brain
 	{
 		if( !active ) return;
 
-		if( ce > 0 )
-			ce -= Time.fixedDeltaTime;
+		if( stateTimer > 0 )
+			stateTimer -= Time.fixedDeltaTime;
 
 		calculatePhase();
 
@@ -201,7 +201,7 @@ public class Betty : AI_Brain
 		case AIState.Wait:
 			body.velocity = Vector3.zero;
 
-			if( ce <= 0 )
+			if( stateTimer <= 0 )
 			{
 				SetState( waitNextState );
 			}
@@ -238,7 +238,7 @@ public class Betty : AI_Brain
 		case AIState.Attack:
 			body.velocity *= 0;
 
-			if( ce <= 0 )
+			if( stateTimer <= 0 )
 			{
 				if( attackCounter > 0 )
 				{
@@ -428,7 +428,7 @@ public class Betty : AI_Brain
 	{
 		ScreenShake.ShakeVector( dashVector , 30 , 12 );
 
-		cg.SetTrigger( "endmegadash" );
+		anim.SetTrigger( "endmegadash" );
 
 		jumpTween = 0;
 		jumpStartPos = transform.position;
@@ -520,13 +520,13 @@ public class Betty : AI_Brain
 				facing = IsInFront();
 				right = IsOnRight();
 
-				cg.SetBool( "infront" , facing );
-				cg.SetBool( "right" , right );
+				anim.SetBool( "infront" , facing );
+				anim.SetBool( "right" , right );
 
 				rightHand = !rightHand;
 
-				cg.SetBool( "right_hand" , rightHand );
-				cg.SetTrigger( "punch" );
+				anim.SetBool( "right_hand" , rightHand );
+				anim.SetTrigger( "punch" );
 
 				SoundEngine.Event( "BettyPrepPunch" , gameObject );
 
@@ -537,22 +537,22 @@ public class Betty : AI_Brain
 			case AIState.Attack:
 				attackCounter --;
 
-				ce = timeBetweenMeleeAttacks;
+				stateTimer = timeBetweenMeleeAttacks;
 
 				if( attackCounter <= 0 )
 				{
-					ce = timeBetweenMeleeLastAttacks;
+					stateTimer = timeBetweenMeleeLastAttacks;
 				}
 			break;
 
 			case AIState.PrepAttack:
-				cg.SetTrigger( "roar" );
+				anim.SetTrigger( "roar" );
 
 				SoundEngine.Event( "BettyPrepBigPunch" , gameObject );
 			break;
 
 			case AIState.BackStep:
-				cg.SetTrigger( "backstep" );
+				anim.SetTrigger( "backstep" );
 
 				jumpTween = 0;
 				jumpStartPos = transform.position;
@@ -571,7 +571,7 @@ public class Betty : AI_Brain
 				attackBlockCounter --;
 
 				jumpTween = 0;
-				cg.SetTrigger( "doublepunch" );
+				anim.SetTrigger( "doublepunch" );
 
 				jumpStartPos = transform.position;
 				jumpEndPos = PlayerGlobal.instance.transform.position;
@@ -582,7 +582,7 @@ public class Betty : AI_Brain
 
 			case AIState.PrepDefend:
 				smashFloorTimer = 15;
-				cg.SetTrigger( "backstep" );
+				anim.SetTrigger( "backstep" );
 
 				jumpTween = 0;
 				jumpStartPos = transform.position;
@@ -597,7 +597,7 @@ public class Betty : AI_Brain
 
 			case AIState.MegaDashPrep:
 				rollCount --;
-				cg.SetTrigger( "megadash" );
+				anim.SetTrigger( "megadash" );
 			break;
 
 			case AIState.MegaDash:
@@ -611,12 +611,12 @@ public class Betty : AI_Brain
 			break;
 
 			case AIState.Defend:
-				cg.SetTrigger( "megaslam" );
+				anim.SetTrigger( "megaslam" );
 			break;
 
 			case AIState.Throw:
 				throwCount ++;
-				cg.SetTrigger( "throw" );
+				anim.SetTrigger( "throw" );
 			break;
 			}
 		}
@@ -1048,7 +1048,7 @@ public class Betty : AI_Brain
 	void wait ( AIState next , float t )
 	{
 		waitNextState = next;
-		ce = t;
+		stateTimer = t;
 
 		SetState( AIState.Wait );
 	}
