@@ -14,7 +14,7 @@ public class _ChargeWeapon : _Weapon
 
 	private float chargedPower;
 	private bool chargeHeld;
-	private bool chargeHeld2;
+	private bool holdingCharge;
 
 	private MeshRenderer[] mesh;
 	private AILookAtIK lookIk;
@@ -51,7 +51,7 @@ public class _ChargeWeapon : _Weapon
 		base.ForceSlashInstant();
 		Charge();
 		chargedPower = 0.50f;
-		chargeHeld2 = false;
+		holdingCharge = false;
 		Release();
 		Debug.Log("HOOKSLASH");
 	}
@@ -65,7 +65,7 @@ public class _ChargeWeapon : _Weapon
 
 	public override void Charge()
 	{
-		if (!chargeHeld2)
+		if (!holdingCharge)
 		{
 			if (lightSource != null)
 				for (int i = 0; i < lightSource.Length; i++)
@@ -96,7 +96,7 @@ public class _ChargeWeapon : _Weapon
 		}
 		lookAtDirection();
 		chargeHeld = true;
-		chargeHeld2 = true;
+		holdingCharge = true;
 
 		chargedPower += Time.fixedDeltaTime / chargeTime;
 		if (chargedPower > 1)
@@ -108,10 +108,10 @@ public class _ChargeWeapon : _Weapon
 		{
 			mesh = weaponModel.GetComponentsInChildren<MeshRenderer>();
 		}
-		float floatPower = chargedPower;
-		if (floatPower >= 1)
+		float glowPower = chargedPower;
+		if (glowPower >= 1)
 		{
-			floatPower = 2.5f;
+			glowPower = 2.5f;
 			if (!fullyCharged)
 			{
 				fullyCharged = true;
@@ -124,7 +124,7 @@ public class _ChargeWeapon : _Weapon
 				if (mesh[i] != null
 					&& mesh[i].materials != null && mesh[i].materials.Length > 0
 					&& mesh[i].materials[0] != null)
-					mesh[i].materials[0].SetFloat("_Glow", 5f + floatPower * 15f);
+					mesh[i].materials[0].SetFloat("_Glow", 5f + glowPower * 15f);
 			}
 
 
@@ -159,11 +159,11 @@ public class _ChargeWeapon : _Weapon
 
 	public override bool IsCharging()
 	{
-		return chargeHeld2 && chargedPower < minimumChargePower;
+		return holdingCharge && chargedPower < minimumChargePower;
 	}
 	public override bool IsHoldingCharge()
 	{
-		return chargeHeld2;
+		return holdingCharge;
 	}
 
 	protected override void FixedUpdate()
@@ -176,9 +176,9 @@ public class _ChargeWeapon : _Weapon
 		}
 		else
 		{
-			if (chargeHeld2)
+			if (holdingCharge)
 			{
-				chargeHeld2 = false;
+				holdingCharge = false;
 				Release();
 			}
 		}
@@ -228,7 +228,7 @@ public class _ChargeWeapon : _Weapon
 
 		lookIk.LookAt(transform.position + Vector3.up, 0);
 		fullyCharged = false;
-		chargeHeld2 = chargeHeld = false;
+		holdingCharge = chargeHeld = false;
 		chargedPower = 0;
 	}
 
