@@ -439,7 +439,7 @@ public class UIMenuOptions : UIMenu
     {
         if (canMove)
         {
-            bool _optionSubs = (currentSubWindow == mainOptionsSubMenu);
+            bool onMainOptions = (currentSubWindow == mainOptionsSubMenu);
 
             if (button.canClickAction)
                 button.Action();
@@ -500,7 +500,7 @@ public class UIMenuOptions : UIMenu
                 }
             }
 
-            if (_optionSubs)
+            if (onMainOptions)
             {
                 for (int i = 0; i < grid.Length; i++)
                 {
