@@ -64,12 +64,12 @@ public class Weapon_SwordOverhead : Weapon_Sword
 		base.checkCollisions();
 		if(particles)
 		{
-			ParticleSystemRenderer[] g2 = Instantiate(particles, transform.position,transform.rotation).GetComponentsInChildren<ParticleSystemRenderer>();
-			for(int i = 0; i < g2.Length; i++)
+			ParticleSystemRenderer[] particleRenderers = Instantiate(particles, transform.position,transform.rotation).GetComponentsInChildren<ParticleSystemRenderer>();
+			for(int i = 0; i < particleRenderers.Length; i++)
 			{
-				if(g2[i].name == "GlowBits")
+				if(particleRenderers[i].name == "GlowBits")
 				{
-					g2[i].material.SetColor("_EmissionColor", color*2);
+					particleRenderers[i].material.SetColor("_EmissionColor", color*2);
 					break;
 				}
 			}
