@@ -392,8 +392,7 @@ public class Hookshot : _ArrowPower
 
             startHookshotPos = PlayerGlobal.instance.transform.position;
 
-            Vector3 dir = pullTarget - startHookshotPos;
-            direction = dir.normalized;
+            direction = (pullTarget - startHookshotPos).normalized;
             pullTarget -= direction;
 
             animator.speed = 1;

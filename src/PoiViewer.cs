@@ -45,7 +45,7 @@ public class PoiViewer : MonoBehaviour
 	{
 		if (lookTimer > 0)
 		{
-			if ((bool)lookIk && lookingAtPower > 0f)
+			if (lookIk && lookingAtPower > 0f)
 			{
 				lookIk.LookAt(lookingAtPoint, lookingAtPower);
 				weight = lookingAtPower;

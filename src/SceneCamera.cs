@@ -30,10 +30,7 @@ public class SceneCamera : MonoBehaviour
 
 	private void OnRenderObject()
 	{
-		bool cond = Application.isPlaying;
-		
-
-		if(cond)
+		if(Application.isPlaying)
 		{
 			this.gameObject.SetActive(false);
 		}
