@@ -10,9 +10,9 @@ public class SineRotator : MonoBehaviour
     void Update()
     {
         this.value += Time.unscaledDeltaTime * this.speed;
-        if (this.value >= 6.28318548f)
+        if (this.value >= Mathf.PI * 2f)
         {
-            this.value -= 6.28318548f;
+            this.value -= Mathf.PI * 2f;
         }
         this.angle = Mathf.Sin(this.value) * this.maxAngle;
         base.transform.rotation = Quaternion.Euler(0f, 0f, this.angle);
