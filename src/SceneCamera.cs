@@ -8,7 +8,7 @@ public class SceneCamera : MonoBehaviour
 	private Camera mainCam;
 
 
-	private Vector3 vector;
+	private Vector3 viewDirection;
 
 	// Use this for initialization
 	void Start ()
@@ -17,7 +17,7 @@ public class SceneCamera : MonoBehaviour
 
 
 
-		vector = (transform.position - mainCam.transform.position).normalized;
+		viewDirection = (transform.position - mainCam.transform.position).normalized;
 	}
 	
 	void Awake()
