@@ -9,12 +9,12 @@ public class SineRotator : MonoBehaviour
 
     void Update()
     {
-        this.value += Time.unscaledDeltaTime * this.speed;
-        if (this.value >= Mathf.PI * 2f)
+        value += Time.unscaledDeltaTime * speed;
+        if (value >= Mathf.PI * 2f)
         {
-            this.value -= Mathf.PI * 2f;
+            value -= Mathf.PI * 2f;
         }
-        this.angle = Mathf.Sin(this.value) * this.maxAngle;
-        base.transform.rotation = Quaternion.Euler(0f, 0f, this.angle);
+        angle = Mathf.Sin(value) * maxAngle;
+        transform.rotation = Quaternion.Euler(0f, 0f, angle);
     }
 }
